@@ -1,0 +1,10 @@
+namespace GaldeVia.ViewModels
+{
+	public class CleaningListHelpPageViewModel : BaseViewModel
+	{
+		public CleaningListHelpPageViewModel()
+		{
+			Title = "Cleaning Checklist";
+		}
+	}
+}

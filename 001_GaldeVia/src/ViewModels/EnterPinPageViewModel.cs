@@ -1,0 +1,12 @@
+namespace GaldeVia.ViewModels
+{
+    /// <summary>
+    /// Binding context for the PIN entry page.
+    /// </summary>
+    internal class EnterPinPageViewModel
+    {
+        public EnterPinPageViewModel()
+        {
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace GaldeVia.ViewModels
+{
+    /// <summary>
+    /// Binding context for the verification code page.
+    /// </summary>
+    public class EnterVerificationCodePageViewModel : BaseViewModel
+    {
+        public EnterVerificationCodePageViewModel()
+        {
+        }
+    }
+}

@@ -1,0 +1,4 @@
+namespace GaldeVia.Views {
+    public partial class ConfirmAddressPage {
+    }
+}
