@@ -46,7 +46,7 @@ namespace GaldeVia {
         protected override async void OnResume() {
             try {
                 // Subscribers hear of the resume before the fetch starts.
-                MessagingCenter.Send(AppManager.GetInstance(), "AppResumed");
+                MessagingCenter.Send(AppManager.GetInstance(), AppManager.APP_RESUMED);
 
                 // Awaiting inside the try keeps fetch failures in the catch, since an exception
                 // escaping an async void method would go unhandled.

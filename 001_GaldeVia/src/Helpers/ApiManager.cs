@@ -131,7 +131,7 @@ namespace GaldeVia.Helpers {
 			};
 
 			serverURLs = new Dictionary<ServerAddress, string>() {
-				{ServerAddress.LocalHost, "http://192.168.1.59:58732/"},
+				{ServerAddress.LocalHost, Environment.GetEnvironmentVariable("GALDEVIA_SERVER") ?? "http://192.168.1.59:58732/"},
 				{ServerAddress.Production, "https://service.example/"},
 				{ServerAddress.Preprod, "https://service-preprod.example/"}
 			};

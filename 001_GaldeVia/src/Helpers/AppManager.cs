@@ -14,7 +14,6 @@ using Newtonsoft.Json;
 using MvvmHelpers;
 using Microsoft.AppCenter.Analytics;
 using Plugin.Permissions.Abstractions;
-using GaldeVia.Views.Settings;
 using Plugin.Permissions;
 
 namespace GaldeVia.Helpers
@@ -36,6 +35,7 @@ namespace GaldeVia.Helpers
         public ApiManager.ServerAddress serverAddress;
 
         public const string GOOGLE_API_KEY = "YOUR_GOOGLE_API_KEY";
+        public const string APP_RESUMED = "AppResumed";
 
         #endregion
 
@@ -104,7 +104,7 @@ namespace GaldeVia.Helpers
             SetupCompanyTypes();
 
             //  Default server address
-            serverAddress = ApiManager.ServerAddress.Production;
+            serverAddress = Environment.GetEnvironmentVariable("GALDEVIA_SERVER") != null ? ApiManager.ServerAddress.LocalHost : ApiManager.ServerAddress.Production;
 
             //  Default cleaning videos embed method
             VideoEmbedMethod = VideoEmbedMethod.Html5Video;
@@ -236,7 +236,7 @@ namespace GaldeVia.Helpers
         {
             ThreadHelper.RunOnMainThread((Action)(() =>
             {
-                app.MainPage = new NavigationPage(new LoginPage());
+                app.MainPage = new NavigationPage(new EnterPhoneNumberPage());
             }));
         }
 
@@ -594,7 +594,7 @@ namespace GaldeVia.Helpers
 
                 Debug.Log("Http Request SaveUserServiceProviders - started");
 
-                ApiManager.HttpPost(ApiManager.AccountApiEndpoint.SaveUserCompanyList,
+                ApiManager.HttpPost(ApiManager.AccountApiEndpoint.SaveUserServiceProviders,
                     userServiceProviders, (result) =>
                 {
                     Debug.Log("Http Request SaveUserServiceProviders - finished");
@@ -893,35 +893,35 @@ namespace GaldeVia.Helpers
             {
                 Category = CleaningCategory.Bathrooms,
                 Description = "How to clean the shower",
-                Source = (VideoEmbedMethod == VideoEmbedMethod.Youtube ? "http://www.youtube.com/embed/3rE6aPsGqSI" : "https://media.example/mmovideos/Shower.mp4")
+                Source = (VideoEmbedMethod == VideoEmbedMethod.IFrameYoutube ? "http://www.youtube.com/embed/3rE6aPsGqSI" : "https://media.example/mmovideos/Shower.mp4")
             });
 
             CleaningVideos.Add(new CleaningVideo
             {
                 Category = CleaningCategory.Kitchen,
                 Description = "How to clean the oven & stove",
-                Source = (VideoEmbedMethod == VideoEmbedMethod.Youtube ? "http://www.youtube.com/embed/SVnYMXgktiI" : "https://media.example/mmovideos/Stove%20and%20Oven.mp4")
+                Source = (VideoEmbedMethod == VideoEmbedMethod.IFrameYoutube ? "http://www.youtube.com/embed/SVnYMXgktiI" : "https://media.example/mmovideos/Stove%20and%20Oven.mp4")
             });
 
             CleaningVideos.Add(new CleaningVideo
             {
                 Category = CleaningCategory.Kitchen,
                 Description = "How to clean the rangehood",
-                Source = (VideoEmbedMethod == VideoEmbedMethod.Youtube ? "http://www.youtube.com/embed/1Q1ZdGmT0YI" : "https://media.example/mmovideos/Rangehood.mp4")
+                Source = (VideoEmbedMethod == VideoEmbedMethod.IFrameYoutube ? "http://www.youtube.com/embed/1Q1ZdGmT0YI" : "https://media.example/mmovideos/Rangehood.mp4")
             });
 
             CleaningVideos.Add(new CleaningVideo
             {
                 Category = CleaningCategory.General,
                 Description = "How to clean the windows",
-                Source = (VideoEmbedMethod == VideoEmbedMethod.Youtube ? "http://www.youtube.com/embed/55xZsgpvehQ" : "https://media.example/mmovideos/Windows.mp4")
+                Source = (VideoEmbedMethod == VideoEmbedMethod.IFrameYoutube ? "http://www.youtube.com/embed/55xZsgpvehQ" : "https://media.example/mmovideos/Windows.mp4")
             });
 
             CleaningVideos.Add(new CleaningVideo
             {
                 Category = CleaningCategory.General,
                 Description = "How to clean the window sills & skirting boards",
-                Source = (VideoEmbedMethod == VideoEmbedMethod.Youtube ? "http://www.youtube.com/embed/LfkzMrqntdA" : "https://media.example/mmovideos/Skirting%20Boards.mp4")
+                Source = (VideoEmbedMethod == VideoEmbedMethod.IFrameYoutube ? "http://www.youtube.com/embed/LfkzMrqntdA" : "https://media.example/mmovideos/Skirting%20Boards.mp4")
             });
         }
 

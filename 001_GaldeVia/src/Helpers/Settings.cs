@@ -1,4 +1,3 @@
-using GaldeVia.Tools;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
 

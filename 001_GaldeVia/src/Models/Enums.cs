@@ -2,7 +2,7 @@ using System.ComponentModel;
 
 namespace GaldeVia.Models
 {
-  public class Enums
+  namespace Enums
   {
 		public enum ActivityActionType { GetBondInformation, SectionSelected, SectionCompleted, SectionUncompleted, SubsectionSelected, TabSelected, CompanyContacted, CompanyAdded, CompanyEdited, CompanyRemoved, CleaningListGroupSelected, CleaningListItemTicked, CleaningListItemUnticked, CleaningListItemNA, MessageRead, MessageAttachmentOpened, Miscellaneous }
 
@@ -22,6 +22,7 @@ namespace GaldeVia.Models
       Agent = -10,
       SignUp = -5,
       Settings = -4,
+      Companies = -3,
       Moving = 0,
       [Description("Prepare Property")]
       Prepare = 1,

@@ -128,7 +128,7 @@ namespace GaldeVia.ViewModels
                 // with commas and matched by position, so the nth label belongs to the nth
                 // membership number. A missing move-in date or birth date is sent as null. Dates
                 // use the day without a leading zero and the full month name.
-                apiManager.HttpGet(ApiManager.AccountApiEndpoint.ChangeOfAddressEmail, (result) =>
+                apiManager.HttpGet(ApiManager.AccountApiEndpoint.GetCoAEmailHtml, (result) =>
                 {
                     EmailHtml = result;
                     appManager.LogAction("ChangeOfAddressEMailPage.GetEmailHTML", "Email", "Change of address email sent to: " + companyViewModel.ServiceProvider.Email);
@@ -168,7 +168,7 @@ namespace GaldeVia.ViewModels
 
                 // Sends the same fields as the preview, plus sendCopy as "True" or "False".
                 // Changes to one call's argument list must also be made to the other.
-                apiManager.HttpPost(ApiManager.AccountApiEndpoint.UserSettingsChangeOfAddress, (result) =>
+                apiManager.HttpPost(ApiManager.AccountApiEndpoint.SendCoAEmail, (result) =>
                 {
                     // A local council gets a single activity record listing every service. Any
                     // other company type records one activity for each selected provider, not only

@@ -21,7 +21,7 @@ namespace GaldeVia.ViewModels
 			Title = "";
 
 			// The All category gets no prefix, giving just "Cleaning Videos".
-			if(cleaningListGroup.Category != Data.CleaningCategory.All)
+			if(cleaningListGroup.Category != Data.CleaningCategory.Default)
 			{
 				Title += cleaningListGroup.Category.GetDescription() + " ";
 			}
@@ -33,7 +33,7 @@ namespace GaldeVia.ViewModels
 			var cleaningVideos = AppManager.GetInstance().CleaningVideos;
 
 			// Other categories only see their own videos; All shows the full list unfiltered.
-			if (cleaningListGroup.Category != Data.CleaningCategory.All)
+			if (cleaningListGroup.Category != Data.CleaningCategory.Default)
 			{
 				cleaningVideos = cleaningVideos.FindAll(c => c.Category == cleaningListGroup.Category);
 			}

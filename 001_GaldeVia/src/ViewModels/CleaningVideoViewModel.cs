@@ -30,7 +30,7 @@ namespace GaldeVia.ViewModels
                 // Direct embedding plays the file in a video tag; the poster is found by replacing
                 // "mp4" with "png" anywhere in Source, so "clip.mp4" gives "clip.png", and any
                 // other "mp4" in the path is replaced too.
-                if (AppManager.GetInstance().VideoEmbedMethod == VideoEmbedMethodType.Direct)
+                if (AppManager.GetInstance().VideoEmbedMethod == VideoEmbedMethod.Html5Video)
                     return @"
                             <!DOCTYPE html>
                             <html style='margin:0px;padding:0px'>

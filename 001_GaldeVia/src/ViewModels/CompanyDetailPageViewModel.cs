@@ -238,7 +238,7 @@ namespace GaldeVia.ViewModels
             {
                 // Start and Prepare sections deal with services, the others with contacts, which
                 // sets the button wording.
-                ButtonText = (programSection == ProgramSection.Start || programSection == ProgramSection.Prepare) ? "Edit or Remove Service" : "Edit or Remove Contact";
+                ButtonText = (programSection == ProgramSection.Moving || programSection == ProgramSection.Prepare) ? "Edit or Remove Service" : "Edit or Remove Contact";
 
                 var shModel = shm.GetBookingInformation(sp, programSection);
 
@@ -266,7 +266,7 @@ namespace GaldeVia.ViewModels
             }
             else
             {
-                ButtonText = (programSection == ProgramSection.Start || programSection == ProgramSection.Prepare) ? "Enter Service Details" : "Add";
+                ButtonText = (programSection == ProgramSection.Moving || programSection == ProgramSection.Prepare) ? "Enter Service Details" : "Add";
                 HiredText = "";
                 Hired = false;
             }

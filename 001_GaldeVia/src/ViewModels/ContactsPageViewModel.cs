@@ -1,7 +1,6 @@
 using GaldeVia.Extensions;
 using GaldeVia.Helpers;
 using GaldeVia.Models;
-using GaldeVia.Services;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

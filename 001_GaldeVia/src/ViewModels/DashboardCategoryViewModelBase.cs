@@ -163,7 +163,7 @@ namespace GaldeVia.ViewModels
         {
             bool completed = !Completed;
             appManager.MMOSettings.SetString(SettingsKey.SectionComplete, "-" + ProgramSection.ToString(), completed.ToString());
-            appManager.SaveUserActivity(ProgramSection.ToString(), completed ? ActivityActionType.SectionCompleted : ActivityActionType.SectionIncomplete);
+            appManager.SaveUserActivity(ProgramSection.ToString(), completed ? ActivityActionType.SectionCompleted : ActivityActionType.SectionUncompleted);
             Completed = completed;
             DaysLeftText = GetDaysLeftString();
         }

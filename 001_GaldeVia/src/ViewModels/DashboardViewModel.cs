@@ -108,7 +108,7 @@ namespace GaldeVia.ViewModels
             }
         }
 
-        public string TargetServer => appManager.serverAddress == ApiManager.ServerAddress.Live || appManager.serverAddress == ApiManager.ServerAddress.Preprod ? appManager.serverAddress.ToString() : "";
+        public string TargetServer => appManager.serverAddress == ApiManager.ServerAddress.Production || appManager.serverAddress == ApiManager.ServerAddress.Preprod ? appManager.serverAddress.ToString() : "";
         AppManager appManager;
         public DashboardViewModel()
         {

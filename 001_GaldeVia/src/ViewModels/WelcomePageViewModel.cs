@@ -11,7 +11,7 @@ namespace GaldeVia.ViewModels
         /// The embed mode is read once per instance, while HtmlContent re-reads it, so both must
         /// agree for the page to match the URL.
         /// </summary>
-        string Source = AppManager.GetInstance().VideoEmbedMethod == Models.VideoEmbedType.YouTube ?
+        string Source = AppManager.GetInstance().VideoEmbedMethod == Models.Enums.VideoEmbedMethod.IFrameYoutube ?
                                                                        "https://www.youtube.com/embed/RimFfFYEAAI" :
                                                                        "https://media.example/videos/Welcome.mp4";
         public string HtmlContent
@@ -20,7 +20,7 @@ namespace GaldeVia.ViewModels
             {
                 string html;
 
-                if(AppManager.GetInstance().VideoEmbedMethod == Models.VideoEmbedType.YouTube)
+                if(AppManager.GetInstance().VideoEmbedMethod == Models.Enums.VideoEmbedMethod.IFrameYoutube)
                 {
                     html = @"
                                 <html style='margin:0px;padding:0px'>

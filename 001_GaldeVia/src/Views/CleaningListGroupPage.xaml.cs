@@ -5,7 +5,6 @@ using static Xamarin.Forms.Grid;
 using FFImageLoading.Forms;
 
 using GaldeVia.ViewModels;
-using GaldeVia.ViewModels.Base;
 
 namespace GaldeVia.Views
 {

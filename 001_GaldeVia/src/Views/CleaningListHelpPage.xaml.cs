@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Microsoft.AppCenter.Analytics;
 using GaldeVia.ViewModels;
-using GaldeVia.Common;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;
 

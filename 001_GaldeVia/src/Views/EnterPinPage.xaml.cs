@@ -42,6 +42,8 @@ namespace GaldeVia.Views
 
 		protected override void OnAppearing()
 		{
+			// Re-enables the button each time the page shows, undoing the disabled state set while
+			// waiting.
 			UpdateUIProgress(true, "Login", "");
 			base.OnAppearing();
 		}

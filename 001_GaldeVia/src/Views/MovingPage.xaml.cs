@@ -58,25 +58,25 @@ namespace GaldeVia.Views
             movingPageViewModel.Items.Add(new CompanyTypeItem()
             {
                 Description = "Find a removalist",
-                CompanyType = Enums.CompanyType.Removalist
+                CompanyType = Models.Enums.CompanyType.Removalist
             });
 
             movingPageViewModel.Items.Add(new CompanyTypeItem()
             {
                 Description = "Find some boxes and packaging",
-                CompanyType = Enums.CompanyType.Boxes
+                CompanyType = Models.Enums.CompanyType.Boxes
             });
 
             movingPageViewModel.Items.Add(new CompanyTypeItem()
             {
                 Description = "Hire a vehicle",
-                CompanyType = Enums.CompanyType.Vehicle
+                CompanyType = Models.Enums.CompanyType.Vehicle
             });
 
             movingPageViewModel.Items.Add(new CompanyTypeItem()
             {
                 Description = "Hire a trailer",
-                CompanyType = Enums.CompanyType.Trailer
+                CompanyType = Models.Enums.CompanyType.Trailer
             });
         }
     }

@@ -5,7 +5,6 @@ using GaldeVia.Helpers;
 using GaldeVia.Models;
 using GaldeVia.ViewModels;
 using GaldeVia.Views.ContentViews;
-using GaldeVia.ViewModels.ContentViews;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using FFImageLoading.Transformations;

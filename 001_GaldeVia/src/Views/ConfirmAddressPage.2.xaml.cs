@@ -1,4 +1,0 @@
-namespace GaldeVia.Views {
-    public partial class ConfirmAddressPage {
-    }
-}

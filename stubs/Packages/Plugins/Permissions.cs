@@ -1,0 +1,79 @@
+// Stand-in for the Plugin.Permissions package (not served by NuGet here): the device's permission
+// prompt. A permission is Unknown until requested, then Granted; DenyNextRequest makes the next
+// request answer Denied (a user refusing the prompt), Reset forgets every answer.
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Plugin.Permissions.Abstractions;
+
+namespace Plugin.Permissions.Abstractions
+{
+    public enum Permission
+    {
+        Calendar
+    }
+
+    public enum PermissionStatus
+    {
+        Denied,
+        Disabled,
+        Granted,
+        Restricted,
+        Unknown
+    }
+}
+
+namespace Plugin.Permissions
+{
+    public static class CrossPermissions
+    {
+        public static PermissionsImplementation Current { get; } = new PermissionsImplementation();
+    }
+
+    public class PermissionsImplementation
+    {
+        readonly Dictionary<Permission, PermissionStatus> statuses = new Dictionary<Permission, PermissionStatus>();
+        bool denyNextRequest;
+
+        public Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission)
+        {
+            lock (statuses)
+                return Task.FromResult(statuses.TryGetValue(permission, out PermissionStatus status) ? status : PermissionStatus.Unknown);
+        }
+
+        /// <summary>
+        /// The prompt needs no explanation first.
+        /// </summary>
+        public Task<bool> ShouldShowRequestPermissionRationaleAsync(Permission permission)
+        {
+            return Task.FromResult(false);
+        }
+
+        public Task<Dictionary<Permission, PermissionStatus>> RequestPermissionsAsync(params Permission[] permissions)
+        {
+            lock (statuses)
+            {
+                PermissionStatus answer = denyNextRequest ? PermissionStatus.Denied : PermissionStatus.Granted;
+                denyNextRequest = false;
+                var results = new Dictionary<Permission, PermissionStatus>();
+                foreach (Permission permission in permissions)
+                    statuses[permission] = results[permission] = answer;
+                return Task.FromResult(results);
+            }
+        }
+
+        public void DenyNextRequest()
+        {
+            lock (statuses)
+                denyNextRequest = true;
+        }
+
+        public void Reset()
+        {
+            lock (statuses)
+            {
+                statuses.Clear();
+                denyNextRequest = false;
+            }
+        }
+    }
+}
