@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -30,6 +31,8 @@ namespace GaldeVia.Tests
 
         static Backend()
         {
+            // The app blocks pool threads while it waits for its loads; a 2-core machine starts with 2.
+            System.Threading.ThreadPool.SetMinThreads(32, 32);
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             Url = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/";
@@ -111,6 +114,30 @@ namespace GaldeVia.Tests
 
         protected static void Command(object viewModelCommand, object parameter = null) => On(() => ((System.Windows.Input.ICommand)viewModelCommand).Execute(parameter));
 
+        static IEnumerable<Element> Descendants(Element element)
+        {
+            foreach (var child in ((IElementController)element).LogicalChildren)
+            {
+                yield return child;
+                foreach (var descendant in Descendants(child))
+                    yield return descendant;
+            }
+        }
+
+        /// <summary>The texts of the labels, buttons and entries on the current page.</summary>
+        protected static List<string> Texts() => On(() => Descendants(Current).Select(e => (e as Label)?.Text ?? (e as Button)?.Text ?? (e as Entry)?.Text).Where(t => t != null).ToList());
+
+        /// <summary>Presses the button, or taps the label, with this text on the current page.</summary>
+        protected static void Press(string text) => On(() =>
+        {
+            var view = Descendants(Current).OfType<View>().First(v => ((v as Label)?.Text ?? (v as Button)?.Text) == text);
+            if (view is Button button)
+                ((IButtonController)button).SendClicked();
+            else
+                foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>())
+                    tap.SendTapped(view);
+        });
+
         protected static async Task<string> AlertAfter(Action action)
         {
             var count = PhonePlatform.Alerts.Count;
@@ -131,6 +158,51 @@ namespace GaldeVia.Tests
             Type("verificationCode", Backend.LastCode(mobile));
             Click("nextButton");
             return await Shows<Views.ConfirmAddressPage>();
+        }
+
+        /// <summary>Sets both PIN entries of EnterNewPinPage and presses Next.</summary>
+        protected static void EnterNewPin(string pin, string confirm)
+        {
+            var entries = On(() => Descendants(Current).OfType<Entry>().ToList());
+            On(() => { entries[0].Text = pin; entries[1].Text = confirm; });
+            Press("Next");
+        }
+
+        /// <summary>Sign-in and onboarding (J1 to J5) with no moving address and no calendar, up to EnterNewPinPage.</summary>
+        protected static async Task OnboardAsync(string mobile = Olivia)
+        {
+            await SignInAsync(mobile);
+            Press("Confirm Address");
+            await Shows<Views.ConfirmDatePage>();
+            Press("Confirm Date");
+            await Shows<Views.ConfirmMovingAddressPage>();
+            Press("Not Sure Yet");
+            await Shows<Views.AddCalendarEventsPage>();
+            Press("No Thanks");
+            await Shows<Views.WelcomePage>();
+            Press("Skip");
+            await Shows<Views.EnterNewPinPage>();
+        }
+
+        /// <summary>Restarts the app as the phone does after it was closed, then unlocks it with the PIN (J7).</summary>
+        protected static async Task<Views.Dashboard> RestartToDashboardAsync()
+        {
+            Start();
+            await Shows<Views.EnterPinPage>();
+            Type("enterPIN", "1234");
+            Click("nextButton");
+            return await Shows<Views.Dashboard>();
+        }
+
+        /// <summary>
+        /// Signs in, onboards, saves PIN 1234 as EnterNewPinPage would (it waits 10 s before the
+        /// dashboard, which J6's own test goes through) and unlocks the restarted app.
+        /// </summary>
+        protected static async Task<Views.Dashboard> ToDashboardAsync(string mobile = Olivia)
+        {
+            await OnboardAsync(mobile);
+            Helpers.AppManager.SavePIN("1234");
+            return await RestartToDashboardAsync();
         }
     }
 }
