@@ -127,10 +127,17 @@ namespace GaldeVia.Tests
         /// <summary>The texts of the labels, buttons and entries on the current page.</summary>
         protected static List<string> Texts() => On(() => Descendants(Current).Select(e => (e as Label)?.Text ?? (e as Button)?.Text ?? (e as Entry)?.Text).Where(t => t != null).ToList());
 
+        /// <summary>Selects the item in the named list, as a tap on its row does.</summary>
+        protected static void Select(string listName, object item) => On(() => Named<ListView>(listName).SelectedItem = item);
+
         /// <summary>Presses the button, or taps the label, with this text on the current page.</summary>
         protected static void Press(string text) => On(() =>
         {
-            var view = Descendants(Current).OfType<View>().First(v => ((v as Label)?.Text ?? (v as Button)?.Text) == text);
+            // A text, else an image's file name (the tap is on the image or a view around it).
+            var view = Descendants(Current).OfType<View>().FirstOrDefault(v => ((v as Label)?.Text ?? (v as Button)?.Text) == text)
+                ?? Descendants(Current).OfType<Image>().First(i => (i.Source as FileImageSource)?.File == text);
+            while (!(view is Button) && !view.GestureRecognizers.Any() && view.Parent is View parent)
+                view = parent;
             if (view is Button button)
                 ((IButtonController)button).SendClicked();
             else
