@@ -1,8 +1,9 @@
 // Stand-in for the Xamarin.Forms phone platform (what Forms.Init and the Android activity set up):
 // Device.PlatformServices and Device.Info, one main thread that runs the app's UI work in order,
 // timers and the animation ticker, OpenUri, alerts and action sheets, and the page lifecycle that
-// the renderers drive (Appearing / Disappearing). No renderer: nothing is drawn. Each URI opened
-// and each alert shown is recorded and printed as one line; alerts are answered from a queue.
+// the renderers drive (Appearing / Disappearing, a pop that ends after its animation). No
+// renderer: nothing is drawn. Each URI opened and each alert shown is recorded and printed as
+// one line; alerts are answered from a queue.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -36,6 +37,7 @@ namespace GaldeVia.Platform
         static readonly object gate = new object();
         static Thread mainThread;
         static Page shownRoot, shownPage;
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<NavigationPage, object> animated = new System.Runtime.CompilerServices.ConditionalWeakTable<NavigationPage, object>();
 
         /// <summary>
         /// Sets up Xamarin.Forms as Forms.Init does on the phone and starts the main thread.
@@ -185,6 +187,11 @@ namespace GaldeVia.Platform
             page.IsPlatformEnabled = true;
             while (page is IPageContainer<Page> container && container.CurrentPage != null)
             {
+                if (page is NavigationPage navigationPage && !animated.TryGetValue(navigationPage, out _))
+                {
+                    animated.Add(navigationPage, null);
+                    ((INavigationPageController)navigationPage).PopRequested += OnPopRequested;
+                }
                 page = container.CurrentPage;
                 page.IsPlatformEnabled = true;
             }
@@ -202,6 +209,15 @@ namespace GaldeVia.Platform
                 leftRoot?.SendDisappearing();
             root.SendAppearing();
             page.SendAppearing();
+        }
+
+        // The navigation renderer animates a pop: the page leaves the stack when the animation
+        // ends, after UI work already queued (as later main-thread work here).
+        static void OnPopRequested(object sender, NavigationRequestedEventArgs args)
+        {
+            var done = new TaskCompletionSource<bool>();
+            Post(() => done.SetResult(true));
+            args.Task = done.Task;
         }
 
         static void ShowAlert(AlertArguments args)

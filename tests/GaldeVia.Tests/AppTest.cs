@@ -90,7 +90,18 @@ namespace GaldeVia.Tests
 
         protected static Page Current => PhonePlatform.CurrentPage;
 
-        protected static void Start() => Host.Program.StartApp();
+        protected static void Start()
+        {
+            // On the phone a new start is a new process: the earlier app's subscriptions end with it.
+            if (Helpers.AppManager.GetInstance() is Helpers.AppManager old)
+            {
+                MessagingCenter.Unsubscribe<Helpers.AppManager>(old, "RefreshDashboard");
+                MessagingCenter.Unsubscribe<Helpers.AppManager, int>(old, "PopPages");
+                MessagingCenter.Unsubscribe<Helpers.AppManager, Models.Enums.CompanyType>(old, "ChangeCompanyListTab");
+                MessagingCenter.Unsubscribe<Helpers.AppManager>(old, Helpers.AppManager.APP_RESUMED);
+            }
+            Host.Program.StartApp();
+        }
 
         protected static async Task<T> Shows<T>() where T : Page
         {
@@ -110,19 +121,22 @@ namespace GaldeVia.Tests
 
         protected static void Type(string entryName, string text) => On(() => Current.FindByName<Entry>(entryName).Text = text);
 
-        protected static void Click(string buttonName) => On(() => ((IButtonController)Current.FindByName<Button>(buttonName)).SendClicked());
+        protected static void Click(string buttonName) => On(() => Tap(Current.FindByName<Button>(buttonName)));
+
+        /// <summary>A finger on a button: Pressed, Released, Clicked (some pages act on Pressed).</summary>
+        static void Tap(IButtonController button)
+        {
+            button.SendPressed();
+            button.SendReleased();
+            button.SendClicked();
+        }
 
         protected static void Command(object viewModelCommand, object parameter = null) => On(() => ((System.Windows.Input.ICommand)viewModelCommand).Execute(parameter));
 
-        static IEnumerable<Element> Descendants(Element element)
-        {
-            foreach (var child in ((IElementController)element).LogicalChildren)
-            {
-                yield return child;
-                foreach (var descendant in Descendants(child))
-                    yield return descendant;
-            }
-        }
+        /// <summary>The page's elements, list headers included.</summary>
+        protected static IEnumerable<Element> Descendants(Element element) =>
+            ((IElementController)element).LogicalChildren.Concat(new[] { (element as ListView)?.Header as Element }.Where(h => h != null))
+                .SelectMany(child => new[] { child }.Concat(Descendants(child)));
 
         /// <summary>The texts of the labels, buttons and entries on the current page.</summary>
         protected static List<string> Texts() => On(() => Descendants(Current).Select(e => (e as Label)?.Text ?? (e as Button)?.Text ?? (e as Entry)?.Text).Where(t => t != null).ToList());
@@ -138,8 +152,8 @@ namespace GaldeVia.Tests
                 ?? Descendants(Current).OfType<Image>().First(i => (i.Source as FileImageSource)?.File == text);
             while (!(view is Button) && !view.GestureRecognizers.Any() && view.Parent is View parent)
                 view = parent;
-            if (view is Button button)
-                ((IButtonController)button).SendClicked();
+            if (view is IButtonController button)
+                Tap(button);
             else
                 foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>())
                     tap.SendTapped(view);

@@ -119,7 +119,7 @@ namespace GaldeVia.Tests
             Assert.Equal(new[] { "Move Out", "Key Return", "Final Inspection" }, events.Select(e => e.Event.Name));
             Assert.All(events, e => Assert.True(e.CalendarID == "2" && e.Event.AllDay));
 
-            On(() => Current.Navigation.PopAsync());
+            await PhonePlatform.RunAsync(() => Current.Navigation.PopAsync());
             await Shows<Views.AddCalendarEventsPage>();
             Press("No Thanks");
             await Shows<Views.WelcomePage>();

@@ -43,7 +43,8 @@ namespace GaldeVia.ViewModels
             if(appManager.CurrentBond.KeyReturned)
             {
                 Completed = true;
-                if (Settings.GetString(SettingsKey.SectionComplete, "-" + ProgramSection.ToString(), Completed.ToString()) != Completed.ToString())
+                DaysLeftText = GetDaysLeftString();
+                if (Settings.GetString(SettingsKey.SectionComplete, "-" + ProgramSection.ToString(), "false") != Completed.ToString())
                 {
 					Settings.SetString(SettingsKey.SectionComplete, "-" + ProgramSection.ToString(), Completed.ToString());
                     appManager.SaveUserActivity(ProgramSection.ToString(), Models.Enums.ActivityActionType.SectionCompleted, "Auto set to completed because keys marked as returned in VT");

@@ -140,6 +140,9 @@ namespace GaldeVia.ViewModels
                 category.CalculatePercentageComplete += OnCalculatePercentageComplete;
             }
 
+            // Again now that the tiles exist: the key-return tile may have just saved its completion.
+            CalculatePercentageComplete();
+
             OnPropertyChanged(nameof(CategoryList));
 
             Helpers.Debug.Log("InitialiseCategories - finished");
