@@ -1,8 +1,6 @@
 // Stand-in for the Rg.Plugins.Popup package (not served by NuGet here): a popup is a page shown on
-// the application's modal stack, pushed with PopupNavigation.PushAsync and removed with
-// Navigation.PopPopupAsync.
+// the application's modal stack and removed with Navigation.PopPopupAsync.
 using System.Threading.Tasks;
-using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;
 
 namespace Rg.Plugins.Popup.Pages
@@ -14,12 +12,9 @@ namespace Rg.Plugins.Popup.Pages
 
 namespace Rg.Plugins.Popup.Services
 {
+    // The namespace the app imports (EnterVerificationCodePage); the app calls nothing in it.
     public static class PopupNavigation
     {
-        public static Task PushAsync(PopupPage page)
-        {
-            return Application.Current.MainPage.Navigation.PushModalAsync(page);
-        }
     }
 }
 
