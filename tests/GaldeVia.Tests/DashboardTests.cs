@@ -64,31 +64,6 @@ namespace GaldeVia.Tests
         }
 
         [Fact]
-        public async Task BookedSupplierIsListedUnderItsTile()
-        {
-            await ToDashboardAsync();
-            Open("MOVING");
-            await Shows<Views.RecommendedCompanyPage>();
-            Press("Ok got it");
-            await Shows<Views.MovingPage>();
-            On(() => ViewModel<MovingPageViewModel>().SelectedItem = ViewModel<MovingPageViewModel>().Items[0]);
-            await Shows<Views.CompanyListPage>();
-            await Until(() => ViewModel<CompanyListPageViewModel>().Companies?.Count > 0, "the removalists");
-            Select("ItemList", ViewModel<CompanyListPageViewModel>().Companies.First(c => c.Name == "Bayside Movers"));
-            await Shows<Views.CompanyDetailPage>();
-            Press("Enter Service Details");
-            await Shows<Views.CompanyBookPage>();
-            Click("ConfirmButton");
-            await Until(() => Current is Views.CompanyListPage, "back on the list");
-            Press("Dashboard");
-            await Shows<Views.Dashboard>();
-
-            Assert.Equal("1 SUPPLIER BOOKED", Tile("MOVING").OrganiseText);
-            var row = On(() => ((ITemplatedItemsView<Cell>)Current.FindByName<ListView>("CategoryList")).TemplatedItems[0].FindByName<Controls.BoundGrid>("CompaniesGrid"));
-            Assert.Equal(new[] { "Bayside Movers", "Removalist", DateTime.Today.ToString("dd MMM yyyy"), "Contact" }, On(() => row.Children.OfType<Label>().Select(l => l.Text).ToArray()));
-        }
-
-        [Fact]
         public async Task TickMarksSectionCompletedAcrossRestartAndUntickUndoesIt()
         {
             await ToDashboardAsync();

@@ -199,19 +199,6 @@ namespace GaldeVia.Tests
         }
 
         [Fact]
-        public async Task PinPageAskingForLoginGoesOnToLogin()
-        {
-            await OnboardAsync();
-            AppManager.SavePIN("1234");
-            ServerDown();
-            Start();
-            await Shows<Views.EnterPinPage>();
-            Type("enterPIN", "1234");
-            Click("nextButton");
-            await Shows<Views.EnterPhoneNumberPage>();
-        }
-
-        [Fact]
         public async Task SignOutRestartsToPinAndDeleteWipesEverything()
         {
             await ToCalendarPageAsync();

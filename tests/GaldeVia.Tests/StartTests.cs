@@ -25,8 +25,11 @@ namespace GaldeVia.Tests
             AppManager.SavePIN("1234");
             ServerDown();
             Start();
-            var page = await Shows<Views.EnterPinPage>();
+            await Shows<Views.EnterPinPage>();
             await Until(() => User.Deserialize(Settings.GetString(SettingsKey.LoggedInUser, "")).Token == System.Guid.Empty, "the token is blanked and saved");
+            Type("enterPIN", "1234");
+            Click("nextButton");
+            await Shows<Views.EnterPhoneNumberPage>();
         }
     }
 }
