@@ -140,6 +140,25 @@ namespace GaldeVia.Tests
         }
 
         [Fact]
+        public async Task CalendarIsChosenLaterFromApplicationSettings()
+        {
+            await ToDashboardAsync();
+            await ToSettingsAsync();
+            Select("MenuItemList", "Settings");
+            var page = await Shows<Views.ApplicationSettingsPage>();
+            var settings = On(() => (ViewModels.ApplicationSettingsPageViewModel)page.BindingContext);
+            Command(settings.AddToCalendarCommand, "");
+            await Until(() => settings.CalendarErrorText == "You must select a calendar!" && !settings.AddToCalendar, "the sheet cancelled");
+
+            PhonePlatform.QueueAnswer("Home");
+            Command(settings.AddToCalendarCommand, "");
+            await Until(() => settings.SelectedCalendarName == "Home", "Home chosen");
+            Press("Save");
+            await Shows<Views.SettingsPage>();
+            Assert.Equal(new[] { "Move Out", "Key Return", "Final Inspection" }, CrossCalendars.Current.Events.Where(e => e.CalendarID == "1").Select(e => e.Event.Name));
+        }
+
+        [Fact]
         public async Task WelcomeGreetsAndSkipsToNewPin()
         {
             await ToCalendarPageAsync();
