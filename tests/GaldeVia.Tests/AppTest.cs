@@ -192,6 +192,16 @@ namespace GaldeVia.Tests
         /// <summary>Sign-in and onboarding (J1 to J5) with no moving address and no calendar, up to EnterNewPinPage.</summary>
         protected static async Task OnboardAsync(string mobile = Olivia)
         {
+            await ToCalendarPageAsync(mobile);
+            Press("No Thanks");
+            await Shows<Views.WelcomePage>();
+            Press("Skip");
+            await Shows<Views.EnterNewPinPage>();
+        }
+
+        /// <summary>Sign-in and onboarding (J1 to J3) with no moving address, up to AddCalendarEventsPage.</summary>
+        protected static async Task ToCalendarPageAsync(string mobile = Olivia)
+        {
             await SignInAsync(mobile);
             Press("Confirm Address");
             await Shows<Views.ConfirmDatePage>();
@@ -199,10 +209,6 @@ namespace GaldeVia.Tests
             await Shows<Views.ConfirmMovingAddressPage>();
             Press("Not Sure Yet");
             await Shows<Views.AddCalendarEventsPage>();
-            Press("No Thanks");
-            await Shows<Views.WelcomePage>();
-            Press("Skip");
-            await Shows<Views.EnterNewPinPage>();
         }
 
         /// <summary>Restarts the app as the phone does after it was closed, then unlocks it with the PIN (J7).</summary>

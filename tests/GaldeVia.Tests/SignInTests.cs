@@ -251,17 +251,6 @@ namespace GaldeVia.Tests
             Assert.Empty(CrossCalendars.Current.Events);
         }
 
-        static async Task ToCalendarPageAsync()
-        {
-            await SignInAsync(Olivia);
-            Press("Confirm Address");
-            await Shows<Views.ConfirmDatePage>();
-            Press("Confirm Date");
-            await Shows<Views.ConfirmMovingAddressPage>();
-            Press("Not Sure Yet");
-            await Shows<Views.AddCalendarEventsPage>();
-        }
-
         static async Task ToSettingsAsync()
         {
             Press("Settings");
