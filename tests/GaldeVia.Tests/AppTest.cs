@@ -115,6 +115,9 @@ namespace GaldeVia.Tests
 
         protected static void On(Action action) => PhonePlatform.Run(action);
 
+        /// <summary>The view model of the current page.</summary>
+        protected static T ViewModel<T>() => On(() => (T)Current.BindingContext);
+
         protected static T Named<T>(string name) => On(() => Current.FindByName<T>(name));
 
         protected static string Text(string labelName) => On(() => Current.FindByName<Label>(labelName).Text);

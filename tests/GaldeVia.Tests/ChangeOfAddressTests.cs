@@ -29,7 +29,7 @@ namespace GaldeVia.Tests
             await LeaveItToUsAsync("FINANCIAL", null, Bank);
             Assert.Contains("Customer Number", Labels());
             // The bank's house insurance (same name and email) is offered with its own number.
-            var insurance = Model<ChangeOfAddressIdentificationPageViewModel>().ChangeOfAddressGroups.Single();
+            var insurance = ViewModel<ChangeOfAddressIdentificationPageViewModel>().ChangeOfAddressGroups.Single();
             Assert.Equal(("House Insurance", "Policy Number"), (insurance.CompanyType, insurance.MembershipNumberLabel));
             TypeNumber("12345678");
             Command(insurance.TickboxCommand, "");
@@ -52,7 +52,7 @@ namespace GaldeVia.Tests
             await Shows<CompanyListPage>();
             await Until(() => Backend.Mail(OliviaMail).Length == copies + 1, "a copy to the user");
             Assert.Contains("Policy Number</b></td><td>HS-777", Assert.Single(Backend.Mail(BankMail)));
-            Assert.Equal("CONTACTED", Model<CompanyListPageViewModel>().Companies.Single(c => c.Name == Bank).SelectedComment);
+            Assert.Equal("CONTACTED", ViewModel<CompanyListPageViewModel>().Companies.Single(c => c.Name == Bank).SelectedComment);
             await Tap<CompanyViewModel>(c => c.Name == Bank);
             await Shows<CompanyDetailPage>();
             Assert.Contains(Texts(), t => t.StartsWith("CONTACTED · Email · "));
@@ -64,17 +64,17 @@ namespace GaldeVia.Tests
 
             // The profile is complete now: the council's email comes straight on; no copy this time.
             await LeaveItToUsAsync("GOVERNMENT", "Local Council", Council);
-            Command(Model<ChangeOfAddressIdentificationPageViewModel>().RatesTickboxCommand, "");
-            Command(Model<ChangeOfAddressIdentificationPageViewModel>().LibraryTickboxCommand, "");
+            Command(ViewModel<ChangeOfAddressIdentificationPageViewModel>().RatesTickboxCommand, "");
+            Command(ViewModel<ChangeOfAddressIdentificationPageViewModel>().LibraryTickboxCommand, "");
             Press("Confirm");
             await Shows<ChangeOfAddressEmailPage>();
-            Command(Model<ChangeOfAddressEmailPageViewModel>().SendCopyCommand, "");
+            Command(ViewModel<ChangeOfAddressEmailPageViewModel>().SendCopyCommand, "");
             Press("Send Email");
             await Shows<CompanyListPage>();
             await Until(() => Backend.Mail(CouncilMail).Length == 1, "the council's email");
             Assert.Contains("Rates, Library", Backend.Mail(CouncilMail)[0]);
             Assert.Equal(copies + 1, Backend.Mail(OliviaMail).Length);
-            Assert.Equal("CONTACTED", Model<CompanyListPageViewModel>().Companies.Single(c => c.Name == Council).SelectedComment);
+            Assert.Equal("CONTACTED", ViewModel<CompanyListPageViewModel>().Companies.Single(c => c.Name == Council).SelectedComment);
         }
 
         [Fact]
@@ -95,7 +95,7 @@ namespace GaldeVia.Tests
             await Shows<CompanyGroupsPage>();
 
             await LeaveItToUsAsync("FINANCIAL", null, Bank);
-            var insurance = Model<ChangeOfAddressIdentificationPageViewModel>().ChangeOfAddressGroups.Single();
+            var insurance = ViewModel<ChangeOfAddressIdentificationPageViewModel>().ChangeOfAddressGroups.Single();
             Command(insurance.TickboxCommand, "");
             Press("Confirm");
             Assert.Contains("You must enter a Customer Number", Labels());
@@ -177,8 +177,6 @@ namespace GaldeVia.Tests
 
         /// <summary>The texts of the page's labels, list headers included.</summary>
         static List<string> Labels() => On(() => Descendants(Current).OfType<Label>().Select(l => l.Text).ToList());
-
-        static T Model<T>() => On(() => (T)Current.BindingContext);
 
         static CompanyGroupItem Group(string title) => On(() => Descendants(Current).OfType<ListView>().First().ItemsSource.OfType<CompanyGroupItem>().Single(g => g.Title == title));
 

@@ -29,8 +29,6 @@ namespace GaldeVia.Tests
 
         static bool CardShown => On(() => Current.FindByName<Frame>("whatsNew").IsVisible);
 
-        static T ViewModel<T>() => On(() => (T)Current.BindingContext);
-
         static void Shown(params string[] texts)
         {
             var shown = Texts();

@@ -25,8 +25,6 @@ namespace GaldeVia.Tests
         /// <summary>No exception escaped the app's main-thread work (a crash on the phone).</summary>
         public void Dispose() => Assert.Empty(PhonePlatform.Errors);
 
-        static T ViewModel<T>() => On(() => (T)Current.BindingContext);
-
         /// <summary>Taps the row of this item in the list that shows it (rows of a grouped list inside its groups).</summary>
         static void Tap(object item) => On(() => Descendants(Current).OfType<ListView>().First(l => l.ItemsSource.Cast<object>().SelectMany(r => l.IsGroupingEnabled ? ((IEnumerable)r).Cast<object>() : new[] { r }).Contains(item)).SelectedItem = item);
 
