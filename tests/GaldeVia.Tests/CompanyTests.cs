@@ -59,6 +59,8 @@ namespace GaldeVia.Tests
             await Shows<RecommendedCompanyPage>();
             Press("Ok got it");
             await Shows<MovingPage>();
+            // MovingPage takes the recommended page out of the stack once its messages have loaded.
+            await Until(() => On(() => !Current.Navigation.NavigationStack.OfType<RecommendedCompanyPage>().Any()), "the recommended page out of the stack");
             Pick<CompanyTypeItem>(c => c.Description == type);
             var page = await Shows<CompanyListPage>();
             await Row<CompanyViewModel>(c => true, "the companies");
