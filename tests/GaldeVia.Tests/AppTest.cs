@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -143,6 +144,21 @@ namespace GaldeVia.Tests
 
         /// <summary>The texts of the labels, buttons and entries on the current page.</summary>
         protected static List<string> Texts() => On(() => Descendants(Current).Select(e => (e as Label)?.Text ?? (e as Button)?.Text ?? (e as Entry)?.Text).Where(t => t != null).ToList());
+
+        /// <summary>The rows of a list, those of a grouped list inside its groups.</summary>
+        static IEnumerable<object> Rows(ListView list) =>
+            list.ItemsSource?.Cast<object>().SelectMany(r => list.IsGroupingEnabled ? ((IEnumerable)r).Cast<object>() : new[] { r }) ?? Enumerable.Empty<object>();
+
+        /// <summary>Taps the row of this item in the list on the current page that shows it.</summary>
+        protected static void Tap(object item) => On(() => Descendants(Current).OfType<ListView>().First(l => Rows(l).Contains(item)).SelectedItem = item);
+
+        /// <summary>Taps the first matching row of a list on the current page, once it is listed.</summary>
+        protected static async Task Tap<T>(Func<T, bool> match) where T : class
+        {
+            T item = null;
+            await Until(() => (item = Descendants(Current).OfType<ListView>().SelectMany(Rows).OfType<T>().FirstOrDefault(match)) != null, "a row to tap");
+            Tap(item);
+        }
 
         /// <summary>Selects the item in the named list, as a tap on its row does.</summary>
         protected static void Select(string listName, object item) => On(() => Named<ListView>(listName).SelectedItem = item);

@@ -180,17 +180,9 @@ namespace GaldeVia.Tests
 
         static CompanyGroupItem Group(string title) => On(() => Descendants(Current).OfType<ListView>().First().ItemsSource.OfType<CompanyGroupItem>().Single(g => g.Title == title));
 
-        static void Back() => Command(On(() => ((BaseViewModel)Current.BindingContext).NavigateCommand), "Back");
+        static void Back() => Command(ViewModel<BaseViewModel>().NavigateCommand, "Back");
 
         /// <summary>The number field in the identification page's list header.</summary>
         static void TypeNumber(string number) => On(() => Descendants(Current).OfType<Entry>().Single().Text = number);
-
-        /// <summary>Taps the row of the list on the page that holds a matching item, once it is listed.</summary>
-        static async Task Tap<T>(Func<T, bool> match) where T : class
-        {
-            (ListView list, T item) row = default;
-            await Until(() => (row = Descendants(Current).OfType<ListView>().Select(l => (l, l.ItemsSource?.OfType<T>().FirstOrDefault(match))).FirstOrDefault(r => r.Item2 != null)).list != null, "a row to tap");
-            On(() => row.list.SelectedItem = row.item);
-        }
     }
 }

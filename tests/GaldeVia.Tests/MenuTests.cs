@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -24,9 +23,6 @@ namespace GaldeVia.Tests
     {
         /// <summary>No exception escaped the app's main-thread work (a crash on the phone).</summary>
         public void Dispose() => Assert.Empty(PhonePlatform.Errors);
-
-        /// <summary>Taps the row of this item in the list that shows it (rows of a grouped list inside its groups).</summary>
-        static void Tap(object item) => On(() => Descendants(Current).OfType<ListView>().First(l => l.ItemsSource.Cast<object>().SelectMany(r => l.IsGroupingEnabled ? ((IEnumerable)r).Cast<object>() : new[] { r }).Contains(item)).SelectedItem = item);
 
         /// <summary>
         /// Points the app at a front of the backend that answers 500 to the one endpoint, as a server
