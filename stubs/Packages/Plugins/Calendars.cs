@@ -1,6 +1,6 @@
-// Stand-in for the Plugin.Calendars package (not served by NuGet here): the device calendar, held
-// in memory. It starts with "Home" and "Work" (writable) and "Holidays" (read-only); events are
-// kept as copies, as a device keeps its own, and get a new ExternalID when first saved.
+// Stand-in for the Plugin.Calendars package (not served by NuGet here): the device calendar. It has
+// "Home" and "Work" (writable) and "Holidays" (read-only); events are kept as copies in the device's
+// file (DeviceState.cs), so they outlast a restart of the app, and get a new ExternalID when first saved.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,8 +25,6 @@ namespace Plugin.Calendars.Abstractions
         public bool AllDay { get; set; }
         public string Location { get; set; }
         public string ExternalID { get; set; }
-
-        internal CalendarEvent Copy() => (CalendarEvent)MemberwiseClone();
     }
 }
 
@@ -39,12 +37,12 @@ namespace Plugin.Calendars
 
     public class CalendarsImplementation
     {
-        readonly List<(string CalendarID, CalendarEvent Event)> events = new List<(string CalendarID, CalendarEvent Event)>();
-        int lastEventID;
+        const string StateKey = "Calendars";
+        readonly object locker = new object();
 
         public CalendarsImplementation()
         {
-            Reset();
+            AddDefaultCalendars();
         }
 
         /// <summary>
@@ -59,26 +57,34 @@ namespace Plugin.Calendars
         {
             get
             {
-                lock (events)
-                    return events.Select(e => (e.CalendarID, e.Event.Copy())).ToList();
+                lock (locker)
+                    return DeviceState.Read<StoredEvents>(StateKey).Events.Select(e => (e.CalendarID, e.Event)).ToList();
             }
         }
 
+        /// <summary>
+        /// The default calendars, and no event stored.
+        /// </summary>
         public void Reset()
         {
-            lock (events)
+            lock (locker)
             {
-                Calendars.Clear();
-                Calendars.Add(new Calendar { Name = "Home", ExternalID = "1", CanEditEvents = true });
-                Calendars.Add(new Calendar { Name = "Work", ExternalID = "2", CanEditEvents = true });
-                Calendars.Add(new Calendar { Name = "Holidays", ExternalID = "3", CanEditEvents = false });
-                events.Clear();
+                AddDefaultCalendars();
+                DeviceState.Write(StateKey, null);
             }
+        }
+
+        void AddDefaultCalendars()
+        {
+            Calendars.Clear();
+            Calendars.Add(new Calendar { Name = "Home", ExternalID = "1", CanEditEvents = true });
+            Calendars.Add(new Calendar { Name = "Work", ExternalID = "2", CanEditEvents = true });
+            Calendars.Add(new Calendar { Name = "Holidays", ExternalID = "3", CanEditEvents = false });
         }
 
         public Task<IList<Calendar>> GetCalendarsAsync()
         {
-            lock (events)
+            lock (locker)
                 return Task.FromResult<IList<Calendar>>(Calendars.ToList());
         }
 
@@ -87,7 +93,7 @@ namespace Plugin.Calendars
         /// </summary>
         public Task<Calendar> GetCalendarByIdAsync(string externalId)
         {
-            lock (events)
+            lock (locker)
                 return Task.FromResult(Calendars.FirstOrDefault(c => c.ExternalID == externalId));
         }
 
@@ -96,8 +102,8 @@ namespace Plugin.Calendars
         /// </summary>
         public Task<CalendarEvent> GetEventByIdAsync(string externalId)
         {
-            lock (events)
-                return Task.FromResult(events.Where(e => e.Event.ExternalID == externalId).Select(e => e.Event.Copy()).FirstOrDefault());
+            lock (locker)
+                return Task.FromResult(DeviceState.Read<StoredEvents>(StateKey).Events.Where(e => e.Event.ExternalID == externalId).Select(e => e.Event).FirstOrDefault());
         }
 
         /// <summary>
@@ -106,15 +112,17 @@ namespace Plugin.Calendars
         /// </summary>
         public Task AddOrUpdateEventAsync(Calendar calendar, CalendarEvent calendarEvent)
         {
-            lock (events)
+            lock (locker)
             {
                 if (!calendar.CanEditEvents)
                     throw new ArgumentException("Calendar " + calendar.Name + " is read-only", nameof(calendar));
+                var stored = DeviceState.Read<StoredEvents>(StateKey);
                 if (string.IsNullOrEmpty(calendarEvent.ExternalID))
-                    calendarEvent.ExternalID = (++lastEventID).ToString();
+                    calendarEvent.ExternalID = (++stored.LastEventID).ToString();
                 else
-                    events.RemoveAll(e => e.Event.ExternalID == calendarEvent.ExternalID);
-                events.Add((calendar.ExternalID, calendarEvent.Copy()));
+                    stored.Events.RemoveAll(e => e.Event.ExternalID == calendarEvent.ExternalID);
+                stored.Events.Add(new StoredEvent { CalendarID = calendar.ExternalID, Event = calendarEvent });
+                DeviceState.Write(StateKey, stored);
             }
             return Task.CompletedTask;
         }
@@ -124,8 +132,28 @@ namespace Plugin.Calendars
         /// </summary>
         public Task<bool> DeleteEventAsync(Calendar calendar, CalendarEvent calendarEvent)
         {
-            lock (events)
-                return Task.FromResult(events.RemoveAll(e => e.CalendarID == calendar.ExternalID && e.Event.ExternalID == calendarEvent.ExternalID) > 0);
+            lock (locker)
+            {
+                var stored = DeviceState.Read<StoredEvents>(StateKey);
+                bool removed = stored.Events.RemoveAll(e => e.CalendarID == calendar.ExternalID && e.Event.ExternalID == calendarEvent.ExternalID) > 0;
+                DeviceState.Write(StateKey, stored);
+                return Task.FromResult(removed);
+            }
+        }
+
+        /// <summary>
+        /// What the device keeps: the events with their calendar, and the last id given.
+        /// </summary>
+        class StoredEvents
+        {
+            public List<StoredEvent> Events { get; set; } = new List<StoredEvent>();
+            public int LastEventID { get; set; }
+        }
+
+        class StoredEvent
+        {
+            public string CalendarID { get; set; }
+            public CalendarEvent Event { get; set; }
         }
     }
 }

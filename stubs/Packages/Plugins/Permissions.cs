@@ -1,6 +1,7 @@
 // Stand-in for the Plugin.Permissions package (not served by NuGet here): the device's permission
 // prompt. A permission is Unknown until requested, then Granted; DenyNextRequest makes the next
-// request answer Denied (a user refusing the prompt), Reset forgets every answer.
+// request answer Denied (a user refusing the prompt), Reset forgets every answer. The answers are kept
+// in the device's file (DeviceState.cs), so they outlast a restart of the app.
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Plugin.Permissions.Abstractions;
@@ -31,13 +32,14 @@ namespace Plugin.Permissions
 
     public class PermissionsImplementation
     {
-        readonly Dictionary<Permission, PermissionStatus> statuses = new Dictionary<Permission, PermissionStatus>();
+        const string StateKey = "Permissions";
+        readonly object locker = new object();
         bool denyNextRequest;
 
         public Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission)
         {
-            lock (statuses)
-                return Task.FromResult(statuses.TryGetValue(permission, out PermissionStatus status) ? status : PermissionStatus.Unknown);
+            lock (locker)
+                return Task.FromResult(DeviceState.Read<Dictionary<Permission, PermissionStatus>>(StateKey).TryGetValue(permission, out PermissionStatus status) ? status : PermissionStatus.Unknown);
         }
 
         /// <summary>
@@ -50,28 +52,30 @@ namespace Plugin.Permissions
 
         public Task<Dictionary<Permission, PermissionStatus>> RequestPermissionsAsync(params Permission[] permissions)
         {
-            lock (statuses)
+            lock (locker)
             {
+                var statuses = DeviceState.Read<Dictionary<Permission, PermissionStatus>>(StateKey);
                 PermissionStatus answer = denyNextRequest ? PermissionStatus.Denied : PermissionStatus.Granted;
                 denyNextRequest = false;
                 var results = new Dictionary<Permission, PermissionStatus>();
                 foreach (Permission permission in permissions)
                     statuses[permission] = results[permission] = answer;
+                DeviceState.Write(StateKey, statuses);
                 return Task.FromResult(results);
             }
         }
 
         public void DenyNextRequest()
         {
-            lock (statuses)
+            lock (locker)
                 denyNextRequest = true;
         }
 
         public void Reset()
         {
-            lock (statuses)
+            lock (locker)
             {
-                statuses.Clear();
+                DeviceState.Write(StateKey, null);
                 denyNextRequest = false;
             }
         }

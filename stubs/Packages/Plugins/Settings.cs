@@ -51,6 +51,20 @@ namespace Plugin.Settings
         }
 
         /// <summary>
+        /// GALDEVIA_SETTINGS, else the file under the local application data.
+        /// </summary>
+        internal static string FilePath
+        {
+            get
+            {
+                string path = Environment.GetEnvironmentVariable("GALDEVIA_SETTINGS");
+                if (string.IsNullOrEmpty(path))
+                    path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "GaldeVia", "settings.json");
+                return Path.GetFullPath(path);
+            }
+        }
+
+        /// <summary>
         /// The values of the current file; the environment variable is read on each access, and a
         /// different path loads that file.
         /// </summary>
@@ -58,10 +72,7 @@ namespace Plugin.Settings
         {
             get
             {
-                string path = Environment.GetEnvironmentVariable("GALDEVIA_SETTINGS");
-                if (string.IsNullOrEmpty(path))
-                    path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "GaldeVia", "settings.json");
-                path = Path.GetFullPath(path);
+                string path = FilePath;
                 if (path != loadedPath)
                 {
                     values = (File.Exists(path) ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(path)) : null)
