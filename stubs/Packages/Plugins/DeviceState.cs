@@ -36,8 +36,7 @@ namespace Plugin
                     all.Remove(key);
                 else
                     all[key] = JToken.FromObject(part);
-                Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
-                File.WriteAllText(FilePath, all.ToString(Formatting.Indented));
+                SettingsImplementation.WriteWhole(FilePath, all.ToString(Formatting.Indented));
             }
         }
 

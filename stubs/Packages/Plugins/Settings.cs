@@ -1,7 +1,7 @@
 // Stand-in for the Plugin.Settings package (Xam.Plugins.Settings, not served by NuGet here): the
 // key-value store behind Helpers/Settings.cs, kept in a JSON file so that a restart keeps the
 // signed-in user, the PIN and the lists. The file is GALDEVIA_SETTINGS, else
-// <LocalApplicationData>/GaldeVia/settings.json; every write saves it.
+// <LocalApplicationData>/GaldeVia/settings.json; every write saves it, whole or not at all.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -104,8 +104,22 @@ namespace Plugin.Settings
 
         void Save()
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(loadedPath));
-            File.WriteAllText(loadedPath, JsonConvert.SerializeObject(values, Formatting.Indented));
+            WriteWhole(loadedPath, JsonConvert.SerializeObject(values, Formatting.Indented));
+        }
+
+        /// <summary>
+        /// Writes the text beside the file, then puts it in the file's place, so that the file holds
+        /// either the old contents or the new ones whole, whenever the app is ended.
+        /// </summary>
+        internal static void WriteWhole(string path, string text)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            string written = path + ".new";
+            File.WriteAllText(written, text);
+            if (File.Exists(path))
+                File.Replace(written, path, null);
+            else
+                File.Move(written, path);
         }
     }
 }
