@@ -148,6 +148,7 @@ namespace GaldeVia.Tests
             await Shows<CompanyGroupsPage>();
             await Until(() => !Application.Current.MainPage.Navigation.NavigationStack.OfType<ChangeOfAddressLeadinPage>().Any(), "the lead-in page left out of the stack");
             Assert.Equal(new[] { "COMMUNICATIONS", "FINANCIAL", "GOVERNMENT", "HEALTH", "INSURANCE", "MAIL", "MEMBERSHIPS" }, Rows<CompanyGroupItem>().Select(g => g.Title));
+            Assert.Equal("Sign up to a redirection service by Australia Post", Rows<CompanyGroupItem>().Single(g => g.Title == "MAIL").SelectedComment);
 
             Pick<CompanyGroupItem>(g => g.Title == "FINANCIAL");
             await Shows<CompanyListPage>();

@@ -178,6 +178,7 @@ namespace GaldeVia.Tests
             var texts = Texts();
             Assert.Contains("Bayside Realty", texts);
             Assert.Contains("Your vacate checklist", texts);
+            Assert.True(On(() => Descendants(Current).OfType<Label>().Single(l => l.Text == "Your vacate checklist").IsVisible), "the title shown");
             var detail = ViewModel<MessageDetailPageViewModel>();
             Assert.Contains("Attached is our vacate checklist", detail.Contents);
             Tap(detail.Attachments[0]);

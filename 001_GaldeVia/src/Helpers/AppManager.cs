@@ -277,7 +277,10 @@ namespace GaldeVia.Helpers
             //  If we fail to get the basic information from the server, redirect back to
             //  the beginning to try again until we succeed.
             if (dataLoadFailed)
+            {
                 InitialiseApplication();
+                return;
+            }
 
             //  Subscribe to the global messaging event
             MessagingCenter.Subscribe<AppManager, int>(this, "PopPages", (AppManager sender, int pages) =>
@@ -404,10 +407,18 @@ namespace GaldeVia.Helpers
             }));
 
             //  Wait for all the tasks to complete
-            Task.WaitAll(tasks.ToArray());
+            try
+            {
+                Task.WaitAll(tasks.ToArray());
+            }
+            catch (Exception ex)
+            {
+                // A task that throws marks the load failed, so StartDashboardPage starts again
+                // instead of waiting for ever.
+                Debug.LogException(ex);
+                dataLoadFailed = true;
+            }
 
-            // Set only when WaitAll returns; an exception from a task propagates out of WaitAll
-            // and this line is not reached.
             isDataLoadFinished = true;
         }
 
@@ -1164,9 +1175,9 @@ namespace GaldeVia.Helpers
                 Debug.Log("PopPages - start");
                 Debug.Log("PopPages - current stack count: " + Application.Current.MainPage.Navigation.NavigationStack.Count);
 
-                // Runs only when the stack holds at least pagesToPop pages; otherwise nothing is
-                // popped. The final PopAsync is not awaited.
-                if (Application.Current.MainPage.Navigation.NavigationStack.Count >= pagesToPop)
+                // Runs only when the stack holds more than pagesToPop pages, so the root page
+                // stays; otherwise nothing is popped. The final PopAsync is not awaited.
+                if (Application.Current.MainPage.Navigation.NavigationStack.Count > pagesToPop)
                 {
                     for (var i = 1; i < pagesToPop; i++)
                         Application.Current.MainPage.Navigation.RemovePage(Application.Current.MainPage.Navigation.NavigationStack[Application.Current.MainPage.Navigation.NavigationStack.Count - 2]);

@@ -238,9 +238,10 @@ namespace GaldeVia.Models
         {
           Calendar calendar = await CrossCalendars.Current.GetCalendarByIdAsync(entry.CalendarID);
           CalendarEvent calendarEvent = await CrossCalendars.Current.GetEventByIdAsync(entry.ExternalID);
-          // Unlike DeleteAllEventsAsync, there is no null check here; a missing event goes to the
-          // plugin as null.
-          await CrossCalendars.Current.DeleteEventAsync(calendar, calendarEvent);
+          // An event already gone from the device calendar is skipped, but its entry is still
+          // dropped.
+          if (calendarEvent != null)
+            await CrossCalendars.Current.DeleteEventAsync(calendar, calendarEvent);
           this.entries.Remove(entry);
           Debug.Log("Calendar entries tracked: " + this.entries.Count);
           AppManager.GetInstance().SaveCalendarEntries();

@@ -20,9 +20,9 @@ namespace GaldeVia.Models
 
     public string Title { get; set; }
     /// <summary>
-    /// True only when Title is null or empty.
+    /// True only when Title is not null or empty.
     /// </summary>
-    public bool TitleVisible { get { return string.IsNullOrEmpty(this.Title); } }
+    public bool TitleVisible { get { return !string.IsNullOrEmpty(this.Title); } }
 
 	public string Contents { get; set; }
     /// <summary>

@@ -190,9 +190,9 @@ namespace GaldeVia.ViewModels
             }
             catch (Exception exe)
             {
-                // After a logged exception, IsBusy keeps whatever value it had when the exception
-                // was thrown.
                 Debug.LogException(exe);
+                ErrorText = "Unable to save your calendar choice at this time";
+                IsBusy = false;
             }
         }
 

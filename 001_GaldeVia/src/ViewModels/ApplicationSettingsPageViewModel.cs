@@ -214,6 +214,8 @@ namespace GaldeVia.ViewModels
             catch (Exception exe)
             {
                 Debug.LogException(exe);
+                CalendarErrorText = "Unable to save your calendar choice at this time";
+                IsBusy = false;
             }
         }
 

@@ -133,8 +133,7 @@ namespace GaldeVia.ViewModels
 
         /// <summary>
         /// Saves the company, records the booking, optionally adds a calendar entry, then asks the
-        /// list to switch to the new company's tab. Exceptions are logged and rethrown, and IsBusy
-        /// is not reset here.
+        /// list to switch to the new company's tab. Exceptions are logged and clear IsBusy.
         /// </summary>
         public async Task AddOrganisation()
         {
@@ -150,7 +149,7 @@ namespace GaldeVia.ViewModels
                     Name = CompanyName,
                     Phone = Phone,
                     Website = Website,
-                    LogoUrl = ImageSource
+                    LogoUrl = appManager.CompanyTypes[companyTypes.ToArray()[CompanyTypeSelectedIndex]].ImageSource
                 };
 
                 // The provider must be added before booking and before its ID is used for the
@@ -183,7 +182,7 @@ namespace GaldeVia.ViewModels
             catch (Exception e)
             {
                 Debug.LogException(e);
-                throw;
+                IsBusy = false;
             }
         }
 

@@ -203,6 +203,11 @@ namespace GaldeVia.ViewModels
             catch (Exception exception)
             {
                 Debug.LogException(exception);
+                await Application.Current.MainPage.DisplayAlert("Booking", "Unable to save the booking at this time", "OK");
+            }
+            finally
+            {
+                IsBusy = false;
             }
         }
 
@@ -233,6 +238,11 @@ namespace GaldeVia.ViewModels
             catch (Exception exception)
             {
                 Debug.LogException(exception);
+                await Application.Current.MainPage.DisplayAlert("Booking", "Unable to save the booking at this time", "OK");
+            }
+            finally
+            {
+                IsBusy = false;
             }
         }
 

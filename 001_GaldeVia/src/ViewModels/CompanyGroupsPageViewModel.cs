@@ -219,7 +219,9 @@ namespace GaldeVia.ViewModels {
                 item.SelectedCompanyName = "";
                 item.Comment = item.DefaultComment;
                 item.CommentColor = Color.FromHex("#B5B6B7");
-                item.SelectedComment = "";
+                // Change of address keeps the guidance text its group was built with.
+                if(programSection != ProgramSection.ChangeAddress)
+                    item.SelectedComment = "";
 
                 // Change of address counts contacts across all types in the group. For example, 1
                 // bank plus 2 superannuation contacts gives "3 COMPANIES CONTACTED".

@@ -173,13 +173,16 @@ namespace GaldeVia.ViewModels
 
             if (ProgramSection == ProgramSection.KeyReturn)
             {
-                // Unlike the KeyReturn subclass, this writes the setting and logs the activity on
-                // every construction while the keys are returned.
+                // Like the KeyReturn subclass, this writes the setting and logs the activity only
+                // when the stored value differs.
                 if (appManager.CurrentBond.KeyReturned)
                 {
                     Completed = true;
-					Settings.SetString(SettingsKey.SectionComplete, "-" + ProgramSection.ToString(), Completed.ToString());
-                    appManager.SaveUserActivity(ProgramSection.ToString(), Models.Enums.ActivityActionType.SectionCompleted, "Auto set to completed because keys marked as returned in VT");
+                    if (Settings.GetString(SettingsKey.SectionComplete, "-" + ProgramSection.ToString(), "false") != Completed.ToString())
+                    {
+                        Settings.SetString(SettingsKey.SectionComplete, "-" + ProgramSection.ToString(), Completed.ToString());
+                        appManager.SaveUserActivity(ProgramSection.ToString(), Models.Enums.ActivityActionType.SectionCompleted, "Auto set to completed because keys marked as returned in VT");
+                    }
                 }
             }
 

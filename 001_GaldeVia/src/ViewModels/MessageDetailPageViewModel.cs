@@ -33,6 +33,8 @@ namespace GaldeVia.ViewModels
         /// comparison with null yields false.
         /// </summary>
         public Boolean AttachmentsIsVisible => (Attachments?.Count > 0);
+
+        public Boolean TitleIsVisible { get; private set; }
     
         public String Contents { get; private set; }
         #endregion
@@ -41,6 +43,7 @@ namespace GaldeVia.ViewModels
         {
             // Title comes from the base view model and is shown as the page heading.
             Title = message.Title;
+            TitleIsVisible = message.TitleVisible;
             ImageSource = message.ImageSource;
             MessageTypeColor = message.MessageTypeColor;
             MessageType = message.MessageType;

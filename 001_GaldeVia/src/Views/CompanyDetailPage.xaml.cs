@@ -25,12 +25,14 @@ namespace GaldeVia.Views
 
             companyDetailPageViewModel = new CompanyDetailPageViewModel(companyViewModel, programSection);
             BindingContext = companyDetailPageViewModel;
+        }
 
-
+        protected override void OnAppearing()
+        {
             if (Device.RuntimePlatform == Device.iOS)
             {
                 // On iOS the question is also offered when AppManager posts APP_RESUMED, not only
-                // in OnAppearing.
+                // in OnAppearing. Subscribed here because OnDisappearing removes it.
                 MessagingCenter.Subscribe<AppManager>(AppManager.GetInstance(), AppManager.APP_RESUMED, (sender) =>
                 {
                     // DisplayAlert must run on the UI thread.
@@ -40,10 +42,7 @@ namespace GaldeVia.Views
                     });
                 });
             }
-        }
 
-        protected override void OnAppearing()
-        {
             OpenCompanyContactedDialog();
             base.OnAppearing();
         }

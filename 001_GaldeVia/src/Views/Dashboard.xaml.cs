@@ -46,6 +46,10 @@ namespace GaldeVia.Views
                         Debug.Log("Dashboard - initialise categories start");
                         dashboardViewModel = new DashboardViewModel();
                         dashboardViewModel.InitialiseCategories();
+                        dashboardViewModel.NavigationChanged += async (source, args) =>
+                        {
+                            await ShowWhatsNew(source, args);
+                        };
 
                         BindingContext = dashboardViewModel;
 

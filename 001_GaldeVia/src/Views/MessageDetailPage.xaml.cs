@@ -67,6 +67,10 @@ namespace GaldeVia.Views
                 });
             }, (error) => {
                 Debug.Log("Could not open attachment: " + azureFilename);
+                Device.BeginInvokeOnMainThread(async () =>
+                {
+                    await DisplayAlert("Attachment", "Unable to open the attachment at this time", "OK");
+                });
             }, azureFilename);
         }
     }
