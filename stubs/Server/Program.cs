@@ -1,5 +1,5 @@
 // Stand-in for the app's backend web API (not available here): an ASP.NET Core minimal API with
-// exactly the endpoints the app calls (001_GaldeVia/src/Helpers/ApiManager.cs, same verbs and
+// exactly the endpoints the app calls (GaldeVia/src/Helpers/ApiManager.cs, same verbs and
 // query parameters), the places search that the PlacesSearchBar replacement asks, and
 // api/State?vacateID= to read back what the app posted. Its state is seeded from data.json
 // (dates there are day offsets from today) and held in memory while it runs.
