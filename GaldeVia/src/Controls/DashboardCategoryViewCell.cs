@@ -7,7 +7,7 @@ namespace GaldeVia.Controls
 {
     public partial class DashboardCategoryViewCell : ViewCell
     {
-        public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create("ItemsSource", typeof(IList), typeof(BoundGrid), default(string), BindingMode.TwoWay, null, OnItemsSourceChanged);
+        public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create("ItemsSource", typeof(IList), typeof(DashboardCategoryViewCell), default(string), BindingMode.TwoWay, null, OnItemsSourceChanged);
 
         public IList ItemsSource
         {

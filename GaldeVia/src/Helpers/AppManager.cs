@@ -345,10 +345,10 @@ namespace GaldeVia.Helpers
             dataLoadFailed = false;
 
             //  Track the start of loading:
-            string AnalyticsCategory1 = "Logon";
-            Dictionary<string, string> AnalyticsCategoryAttributes = new Dictionary<string, string>();
-            AnalyticsCategoryAttributes.Add("User", (CurrentUser.FirstName + " " + CurrentUser.LastName + ", " + CurrentUser.Mobile + ", " + Plugin.DeviceInfo.CrossDeviceInfo.Current.AppVersion + "(" + Plugin.DeviceInfo.CrossDeviceInfo.Current.AppBuild + "), " +  Plugin.DeviceInfo.CrossDeviceInfo.Current.Manufacturer + ":" + Plugin.DeviceInfo.CrossDeviceInfo.Current.Model));
-            Analytics.TrackEvent(AnalyticsCategory1, AnalyticsCategoryAttributes);
+            string eventName = "Logon";
+            Dictionary<string, string> eventProperties = new Dictionary<string, string>();
+            eventProperties.Add("User", (CurrentUser.FirstName + " " + CurrentUser.LastName + ", " + CurrentUser.Mobile + ", " + Plugin.DeviceInfo.CrossDeviceInfo.Current.AppVersion + "(" + Plugin.DeviceInfo.CrossDeviceInfo.Current.AppBuild + "), " +  Plugin.DeviceInfo.CrossDeviceInfo.Current.Manufacturer + ":" + Plugin.DeviceInfo.CrossDeviceInfo.Current.Model));
+            Analytics.TrackEvent(eventName, eventProperties);
 
             // After these two checks the user's VacateID always equals the bond's. For example, a
             // saved user with VacateID 12 and a bond with VacateID 15 ends with 15.

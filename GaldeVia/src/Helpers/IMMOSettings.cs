@@ -21,7 +21,6 @@ namespace GaldeVia.Helpers
 
 	public interface IMMOSettings
 	{
-		string Blah { get; set; }
 		void DeleteAll();
 		/// <summary>
 		/// keySuffix separates values stored under the same SettingsKey.

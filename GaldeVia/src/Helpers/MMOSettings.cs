@@ -7,8 +7,6 @@ namespace GaldeVia.Helpers
     /// </summary>
     public class MMOSettings : IMMOSettings
     {
-        public String Blah { get; set; }
-
         /// <summary>
         /// The suffix is passed to Settings with the key so one key can hold several separate
         /// values.

@@ -103,8 +103,8 @@ namespace GaldeVia.Helpers
         private void SaveActivity(string section, ActivityActionType activityActionType, int companyTypeID, int companyID, string companyName, DateTime date, int cost, string notes) {
             // Example: date 5 Mar 2020, cost 200, notes "x" gives "Date: 05 Mar 2020  Cost: 200
             // Notes: x".
-            string nts = "Date: "+date.ToString("dd MMM yyyy")+String.Format("  Cost: {0}  Notes: {1}", cost, notes);
-            AppManager.GetInstance().SaveUserActivity(section, activityActionType, companyTypeID, companyID, companyName, nts);
+            string details = "Date: "+date.ToString("dd MMM yyyy")+String.Format("  Cost: {0}  Notes: {1}", cost, notes);
+            AppManager.GetInstance().SaveUserActivity(section, activityActionType, companyTypeID, companyID, companyName, details);
         }
 
         public bool BookingExists(ServiceProvider company, ProgramSection programSection)

@@ -79,14 +79,14 @@ namespace GaldeVia.Models
       AppManager appManager = AppManager.GetInstance();
       appManager.SaveCleaningList();
       // Defaults to ticked in case a Tristate value matches none of the branches below.
-      Enums.ActivityActionType activtyType = Enums.ActivityActionType.CleaningListItemTicked;
+      Enums.ActivityActionType activityType = Enums.ActivityActionType.CleaningListItemTicked;
       if (this.Complete == Enums.Tristate.Yes)
-        activtyType = Enums.ActivityActionType.CleaningListItemTicked;
+        activityType = Enums.ActivityActionType.CleaningListItemTicked;
       else if (this.Complete == Enums.Tristate.No)
-        activtyType = Enums.ActivityActionType.CleaningListItemUnticked;
+        activityType = Enums.ActivityActionType.CleaningListItemUnticked;
       else if (this.Complete == Enums.Tristate.NA)
-        activtyType = Enums.ActivityActionType.CleaningListItemNA;
-      appManager.SaveUserActivity(Enums.ProgramSection.Prepare.ToString(), activtyType, 0, 0, string.Empty, this.Description);
+        activityType = Enums.ActivityActionType.CleaningListItemNA;
+      appManager.SaveUserActivity(Enums.ProgramSection.Prepare.ToString(), activityType, 0, 0, string.Empty, this.Description);
     }
   }
 }

@@ -96,12 +96,12 @@ namespace GaldeVia.ViewModels
         {
             get
             {
-                var l = new List<string>();
-                foreach (var g in Calendars)
+                var names = new List<string>();
+                foreach (var calendar in Calendars)
                 {
-                    l.Add(g.Name);
+                    names.Add(calendar.Name);
                 }
-                return l.ToArray();
+                return names.ToArray();
             }
         }
 
@@ -122,16 +122,16 @@ namespace GaldeVia.ViewModels
 
             SectionColor = appManager.ColorManager.GetCompanyTypeColor(companyViewModel.CompanyType);
 
-            var d = ServiceHireManager.Load().GetBookingInformation(companyViewModel.ServiceProvider, programSection);
+            var booking = ServiceHireManager.Load().GetBookingInformation(companyViewModel.ServiceProvider, programSection);
 
             // An existing booking switches the page to edit mode: its values are loaded, Save and
             // Remove replace Confirm, and the calendar option is hidden.
-            if (d != null)
+            if (booking != null)
             {
-                ServiceDate = d.dateHired;
+                ServiceDate = booking.dateHired;
                 AddToCalendarVisible = false;
-                Notes = d.notes;
-                Cost = d.cost;
+                Notes = booking.notes;
+                Cost = booking.cost;
                 ConfirmButtonVisible = false;
                 SaveButtonVisible = true;
                 RemoveButtonVisible = true;

@@ -106,10 +106,10 @@ namespace GaldeVia.ViewModels
 
 			// Provider contacts never get a CompanyName, so the search can only match them by
 			// FullName.
-			var svm = ServiceHireManager.Load();
+			var serviceHireManager = ServiceHireManager.Load();
 
 			//add service providers, format somewhat differently
-			foreach (ServiceHireModel service in svm.servicesHired)
+			foreach (ServiceHireModel service in serviceHireManager.servicesHired)
 			{
 				Contact newContact = new Contact
 				{

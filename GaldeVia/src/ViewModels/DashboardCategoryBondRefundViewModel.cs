@@ -42,13 +42,13 @@ namespace GaldeVia.ViewModels
 
         public void SetBondLabels()
         {
-            bool agentSharingBondAmount = appManager.CurrentBond.ShareInspectionDate;
+            bool agentSharingInspectionDate = appManager.CurrentBond.ShareInspectionDate;
             DateTime vacateInspectionDate = appManager.CurrentBond.InspectionDate;
             double bondRefundAmount = appManager.CurrentBond.BondRefund;
 
             // If the agent does not share the inspection date, only the refund amount matters; a
             // zero amount means it is not yet confirmed.
-            if (!agentSharingBondAmount)
+            if (!agentSharingInspectionDate)
             {
                 DaysLeftText = "";
 

@@ -195,7 +195,7 @@ namespace GaldeVia.ViewModels
                 if (ProgramSection == ProgramSection.KeyReturn)
                 {
                     // This sets only OrganiseTextDefault; OrganiseText itself is not updated here.
-                    SetRefundLabels();
+                    SetKeyReturnLabels();
                 }
             }
             else
@@ -243,7 +243,7 @@ namespace GaldeVia.ViewModels
             }
         }
 
-        public void SetRefundLabels()
+        public void SetKeyReturnLabels()
         {
             // 2 or more days gives the future text, 1 or 0 gives the present text, and anything
             // negative gives the past text.
@@ -263,11 +263,11 @@ namespace GaldeVia.ViewModels
 
         public void SetBondLabels()
         {            
-            bool agentSharingBondAmount = appManager.CurrentBond.ShareInspectionDate;
+            bool agentSharingInspectionDate = appManager.CurrentBond.ShareInspectionDate;
             DateTime vacateInspectionDate = appManager.CurrentBond.InspectionDate;
             double bondRefundAmount = appManager.CurrentBond.BondRefund;
 
-            if (!agentSharingBondAmount)
+            if (!agentSharingInspectionDate)
             {
                 DaysLeftText = "";
 

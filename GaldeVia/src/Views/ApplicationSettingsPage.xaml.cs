@@ -4,7 +4,7 @@ using GaldeVia.ViewModels;
 using Plugin.Permissions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using DPage = GaldeVia.Helpers.Debug;
+using Debug = GaldeVia.Helpers.Debug;
 
 namespace GaldeVia.Views {
 
@@ -97,7 +97,7 @@ namespace GaldeVia.Views {
 				}
 			}
 			catch(Exception ex) {
-				DPage.LogException(ex);
+				Debug.LogException(ex);
 			}
 
 			return false;

@@ -143,9 +143,9 @@ namespace GaldeVia.Views
         public void OnTabSelected(StackLayout tabstripItem, CompanyType companyType)
         {
             
-            var tabstripItems = TabStrip.Children.Where(i => !i.Equals(tabstripItem));
+            var otherTabstripItems = TabStrip.Children.Where(i => !i.Equals(tabstripItem));
             
-            foreach (var tabstripItemToUnHighlight in tabstripItems)
+            foreach (var tabstripItemToUnHighlight in otherTabstripItems)
             {
                 ((Label)((StackLayout)tabstripItemToUnHighlight).Children.ElementAt(0)).Style = (Style)Resources["TabLabelNormal"];
                 ((BoxView)((StackLayout)tabstripItemToUnHighlight).Children.ElementAt(1)).Style = (Style)Resources["TabBoxViewNormal"];
