@@ -180,8 +180,7 @@ namespace GaldeVia.Helpers {
 				using (WebClient wc = new WebClient()) {
 					wc.Headers.Add("Content-Type", "application/json");
 					wc.Headers.Add("AuthKey", "YOUR_AUTH_KEY");
-					// Dereferences CurrentUser here, outside the try's catch path only in effect:
-					// if CurrentUser is null the NullReferenceException is caught and passed to
+					// If CurrentUser is null, the NullReferenceException is caught and passed to
 					// onError. A never-set Token is sent as the all-zero Guid string.
 					wc.Headers.Add("Token", AppManager.GetInstance().CurrentUser.Token.ToString()); //For authorisation
 					// The body is sent as-is under the JSON content type; callers serialize it

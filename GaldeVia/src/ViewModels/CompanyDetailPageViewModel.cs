@@ -236,7 +236,7 @@ namespace GaldeVia.ViewModels
 
             if (shm.BookingExists(sp, programSection))
             {
-                // Start and Prepare sections deal with services, the others with contacts, which
+                // Moving and Prepare sections deal with services, the others with contacts, which
                 // sets the button wording.
                 ButtonText = (programSection == ProgramSection.Moving || programSection == ProgramSection.Prepare) ? "Edit or Remove Service" : "Edit or Remove Contact";
 

@@ -34,8 +34,8 @@ namespace GaldeVia.Views
 				if (args.NewTextValue.Length > 4)
 					entry.Text = args.OldTextValue;
 
-				// Runs after the cap check, so any edit clears the message, including the clear on
-				// line 61.
+				// Runs after the cap check, so any edit clears the message, including the clear of a
+				// wrong PIN in NextClicked.
 				errorLabel.Text = "";
 			};
 		}
