@@ -45,7 +45,6 @@ namespace GaldeVia.Controls
 
                 if (ItemsSource != null)
                 {
-                    bool first = true;
                     // Every item must be a ServiceHireModel. Any other type throws on the cast,
                     // which is caught and logged, leaving earlier rows in place and skipping the
                     // iOS height update.
@@ -55,11 +54,6 @@ namespace GaldeVia.Controls
                         // opens that row's own company.
                         ServiceProvider serviceProvider = service.serviceProvider;
                         Models.Enums.ProgramSection programSection = service.programSection;
-                        if (first)
-                        {
-                            first = false;
-                        }
-
                         Children.Add(new Label
                         {
                             Text = serviceProvider.Name,

@@ -210,34 +210,34 @@ namespace GaldeVia.Helpers
 
         public void StartSplashPage()
         {
-            ThreadHelper.RunOnMainThread((Action)(() =>
+            ThreadHelper.RunOnMainThread(() =>
             {
                 app.MainPage = new SplashPage();
-            }));
+            });
         }
   
         public void StartEnterNewPinPage(bool isSignupFlow)
         {
-            ThreadHelper.RunOnMainThread((Action)(() =>
+            ThreadHelper.RunOnMainThread(() =>
             {
                 app.MainPage = new NavigationPage(new EnterNewPinPage(isSignupFlow));
-            }));
+            });
         }
         
         public void StartEnterPinPage(bool requiresLogin)
         {
-            ThreadHelper.RunOnMainThread((Action)(() =>
+            ThreadHelper.RunOnMainThread(() =>
             {
                 app.MainPage = new NavigationPage(new EnterPinPage(requiresLogin));
-            }));
+            });
         }
 
         public void StartLoginPage()
         {
-            ThreadHelper.RunOnMainThread((Action)(() =>
+            ThreadHelper.RunOnMainThread(() =>
             {
                 app.MainPage = new NavigationPage(new EnterPhoneNumberPage());
-            }));
+            });
         }
 
         /// <summary>
@@ -296,10 +296,10 @@ namespace GaldeVia.Helpers
             });
 
             //  Go to the dashboard page
-            ThreadHelper.RunOnMainThread((Action)(() =>
+            ThreadHelper.RunOnMainThread(() =>
             {
                 app.MainPage = new NavigationPage(new Dashboard());
-            }));
+            });
         }
 
         #endregion
@@ -371,10 +371,6 @@ namespace GaldeVia.Helpers
             // GetUserServiceProviders fills.
             tasks.Add(Task.Factory.StartNew(() =>
             {
-                //  Empty company data is created on load but is required to be initialised
-                //  first before reloading the company data default companies
-                var c = CompanyData.companyData;
-                
                 //  Get the default companies
                 GetDefaultCompanies();
                 

@@ -206,9 +206,7 @@ namespace GaldeVia.Helpers
             {
                 // A missing key throws KeyNotFoundException; it is caught and reported, then the
                 // fallback colour is returned.
-                Color c = companyTypeColors[companyType];
-
-                return c;
+                return companyTypeColors[companyType];
             }
             catch (Exception e)
             {
@@ -225,9 +223,7 @@ namespace GaldeVia.Helpers
         {
             try
             {
-                Color c = programSectionColors[programSection];
-
-                return c;
+                return programSectionColors[programSection];
             }
             catch (Exception e)
             {

@@ -56,7 +56,6 @@ namespace GaldeVia.ViewModels
                 string dateText = "";
                 try
                 {
-                    var date = appManager.CurrentBond.InspectionDate;
                     if (appManager.CurrentBond.InspectionDate != new DateTime(2000, 1, 1) && appManager.CurrentBond.ShareInspectionDate)
                     {
                         dateText = appManager.CurrentBond.InspectionDate.ToString("dd MMM yyyy");

@@ -27,7 +27,6 @@ namespace GaldeVia.ViewModels
             Title = "Bond Refund";
             AppManager appManager = AppManager.GetInstance();
 
-            var date = appManager.CurrentBond.InspectionDate;
             if (appManager.CurrentBond.InspectionDate != new DateTime(2000, 1, 1))
             {
                 if (appManager.CurrentBond.ShareInspectionDate)

@@ -217,7 +217,6 @@ namespace GaldeVia.ViewModels {
             foreach(var item in CompanyGroupItems) {
                 item.Comment = item.DefaultComment;
                 item.SelectedCompanyName = "";
-                item.Comment = item.DefaultComment;
                 item.CommentColor = Color.FromHex("#B5B6B7");
                 // Change of address keeps the guidance text its group was built with.
                 if(programSection != ProgramSection.ChangeAddress)

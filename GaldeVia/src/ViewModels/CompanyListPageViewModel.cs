@@ -120,7 +120,6 @@ namespace GaldeVia.ViewModels {
             try {
                 this.companyType = companyType;
 
-                var serviceHire = ServiceHireManager.Load();
                 var appManager = AppManager.GetInstance();
                 var models = new ObservableCollection<CompanyViewModel>();
 

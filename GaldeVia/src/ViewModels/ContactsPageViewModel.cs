@@ -183,7 +183,7 @@ namespace GaldeVia.ViewModels
         {
             // Only service providers have a CompanyType above zero; the agent contact keeps the
             // default and opens the plain contact page.
-            if (contact.CompanyType > 0)
+            if (contact.CompanyType > Models.Enums.CompanyType.Default)
             {
                 CompanyViewModel cvm = new CompanyViewModel(contact.ServiceProvider, contact.ProgramSection);
                 await Application.Current.MainPage.Navigation.PushAsync(new Views.CompanyDetailPage(cvm, contact.ProgramSection));

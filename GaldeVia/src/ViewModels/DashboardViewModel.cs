@@ -22,7 +22,7 @@ namespace GaldeVia.ViewModels
             {
                 // Uses DateTime.Now rather than Today, so the time of day counts toward the
                 // whole-day difference.
-                if (((DateTime)appManager.CurrentBond.MoveOutDate - DateTime.Now).Days >= 0)
+                if ((appManager.CurrentBond.MoveOutDate - DateTime.Now).Days >= 0)
                 {
                     return "You move out of";
                 }
@@ -38,16 +38,14 @@ namespace GaldeVia.ViewModels
         {
             get
             {
-                // Both dates are cast from a nullable MoveOutDate; the cast throws if no date is
-                // set.
-                int numDays = ((DateTime)appManager.CurrentBond.MoveOutDate - DateTime.Today).Days;
+                int numDays = (appManager.CurrentBond.MoveOutDate - DateTime.Today).Days;
                 if (numDays == 1)
                 {
                     return "Tomorrow";
                 }
                 else if (numDays > 1)
                 {
-                    return "in " + (((DateTime)appManager.CurrentBond.MoveOutDate - DateTime.Today).Days).ToString() + " Days";
+                    return "in " + ((appManager.CurrentBond.MoveOutDate - DateTime.Today).Days).ToString() + " Days";
                 }
                 else if (numDays == 0)
                 {
@@ -69,7 +67,7 @@ namespace GaldeVia.ViewModels
             get
             {
                 // Converts the stored fraction to a whole percentage, e.g. 0.33 becomes 33.
-                return (int)Math.Round(((double)percentageComplete) * 100, 0);
+                return (int)Math.Round(percentageComplete * 100, 0);
             }
         }
 
@@ -77,7 +75,7 @@ namespace GaldeVia.ViewModels
         {
             get
             {
-                return (double)percentageComplete;
+                return percentageComplete;
             }
             set
             {
@@ -210,7 +208,6 @@ namespace GaldeVia.ViewModels
 
         public void CalculatePercentageComplete()
         {
-            double complete = 0.0;
             int numComplete = 0;
             // Assumes the sections are enum values 0 to 5 and that each tile saves under the same
             // "-" plus name key.
@@ -222,8 +219,7 @@ namespace GaldeVia.ViewModels
                 }
             }
             // Rounded to two places, e.g. 2 of 6 gives 0.33, later shown as 33 percent.
-            complete = Math.Round(numComplete / 6.0, 2);
-            PercentageComplete = complete;
+            PercentageComplete = Math.Round(numComplete / 6.0, 2);
         }
     }
 }
