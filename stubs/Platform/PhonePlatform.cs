@@ -37,7 +37,7 @@ namespace GaldeVia.Platform
         static readonly object gate = new object();
         static Thread mainThread;
         static Page shownRoot, shownPage;
-        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<NavigationPage, object> animated = new System.Runtime.CompilerServices.ConditionalWeakTable<NavigationPage, object>();
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<NavigationPage, object> popHooked = new System.Runtime.CompilerServices.ConditionalWeakTable<NavigationPage, object>();
 
         /// <summary>
         /// Sets up Xamarin.Forms as Forms.Init does on the phone and starts the main thread.
@@ -187,9 +187,9 @@ namespace GaldeVia.Platform
             page.IsPlatformEnabled = true;
             while (page is IPageContainer<Page> container && container.CurrentPage != null)
             {
-                if (page is NavigationPage navigationPage && !animated.TryGetValue(navigationPage, out _))
+                if (page is NavigationPage navigationPage && !popHooked.TryGetValue(navigationPage, out _))
                 {
-                    animated.Add(navigationPage, null);
+                    popHooked.Add(navigationPage, null);
                     ((INavigationPageController)navigationPage).PopRequested += OnPopRequested;
                 }
                 page = container.CurrentPage;

@@ -187,7 +187,7 @@ namespace GaldeVia.Tests
             return alert.Title + " | " + alert.Message;
         }
 
-        /// <summary>J1 as a user does it: phone number, the code from the server's outbox, ConfirmAddressPage.</summary>
+        /// <summary>Sign-in as a user does it: phone number, the code from the server's outbox, ConfirmAddressPage.</summary>
         protected static async Task<Views.ConfirmAddressPage> SignInAsync(string mobile)
         {
             Start();
@@ -208,7 +208,7 @@ namespace GaldeVia.Tests
             Press("Next");
         }
 
-        /// <summary>Sign-in and onboarding (J1 to J5) with no moving address and no calendar, up to EnterNewPinPage.</summary>
+        /// <summary>Sign-in and onboarding with no moving address and no calendar, up to EnterNewPinPage.</summary>
         protected static async Task OnboardAsync(string mobile = Olivia)
         {
             await ToCalendarPageAsync(mobile);
@@ -218,7 +218,7 @@ namespace GaldeVia.Tests
             await Shows<Views.EnterNewPinPage>();
         }
 
-        /// <summary>Sign-in and onboarding (J1 to J3) with no moving address, up to AddCalendarEventsPage.</summary>
+        /// <summary>Sign-in and onboarding with no moving address, up to AddCalendarEventsPage.</summary>
         protected static async Task ToCalendarPageAsync(string mobile = Olivia)
         {
             await SignInAsync(mobile);
@@ -230,7 +230,7 @@ namespace GaldeVia.Tests
             await Shows<Views.AddCalendarEventsPage>();
         }
 
-        /// <summary>Restarts the app as the phone does after it was closed, then unlocks it with the PIN (J7).</summary>
+        /// <summary>Restarts the app as the phone does after it was closed, then unlocks it with the PIN.</summary>
         protected static async Task<Views.Dashboard> RestartToDashboardAsync()
         {
             Start();
@@ -242,7 +242,7 @@ namespace GaldeVia.Tests
 
         /// <summary>
         /// Signs in, onboards, saves PIN 1234 as EnterNewPinPage would (it waits 10 s before the
-        /// dashboard, which J6's own test goes through) and unlocks the restarted app.
+        /// dashboard, which NewPinIsSavedAndOpensTheDashboard goes through) and unlocks the restarted app.
         /// </summary>
         protected static async Task<Views.Dashboard> ToDashboardAsync(string mobile = Olivia)
         {

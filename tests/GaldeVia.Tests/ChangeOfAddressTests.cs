@@ -13,7 +13,7 @@ using Xunit;
 
 namespace GaldeVia.Tests
 {
-    /// <summary>J17 change-of-address email and J22 profile.</summary>
+    /// <summary>The change-of-address email and the profile.</summary>
     public class ChangeOfAddressTests : AppTest
     {
         const string Bank = "Southern Cross Bank", BankMail = "customer.care@southerncrossbank.example", OliviaMail = "olivia.nguyen@mail.example";

@@ -1,8 +1,6 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using GaldeVia.Helpers;
@@ -17,16 +15,16 @@ using Xunit;
 
 namespace GaldeVia.Tests
 {
-    /// <summary>J12 to J16: company groups, lists, details, bookings and the user's own companies.</summary>
+    /// <summary>Company groups, lists, details, bookings and the user's own companies.</summary>
     public class CompanyTests : AppTest
     {
         static ListView ShownList() => Descendants(Current).OfType<ListView>().First(l => l.IsVisible);
 
         /// <summary>The rows of the list shown on the current page.</summary>
-        static List<T> Rows<T>() => On(() => ((IEnumerable)ShownList().ItemsSource)?.Cast<T>().ToList() ?? new List<T>());
+        static List<T> Rows<T>() => On(() => ShownList().ItemsSource?.Cast<T>().ToList() ?? new List<T>());
 
         /// <summary>Taps the first row of the shown list that matches.</summary>
-        static void Pick<T>(Func<T, bool> which) => On(() => { var list = ShownList(); list.SelectedItem = ((IEnumerable)list.ItemsSource).Cast<T>().First(which); });
+        static void Pick<T>(Func<T, bool> which) => On(() => { var list = ShownList(); list.SelectedItem = list.ItemsSource.Cast<T>().First(which); });
 
         static Task Row<T>(Func<T, bool> which, string what) => Until(() => Rows<T>().Any(which), what);
 
@@ -51,11 +49,11 @@ namespace GaldeVia.Tests
         /// <summary>The user's own companies (id, name) the app last posted to SaveUserServiceProviders.</summary>
         static string OwnCompanies() => string.Join(",", (Backend.State(5001)["ServiceProviders"]?.AsArray() ?? new JsonArray()).Select(s => $"{s["ID"]} {s["Name"]}"));
 
-        static void Tile(string name) => Pick<DashboardCategoryViewModelBase>(c => c.CategoryName == name);
+        static void OpenTile(string name) => Pick<DashboardCategoryViewModelBase>(c => c.CategoryName == name);
 
         static async Task<CompanyListPage> MovingListAsync(string type = "Find a removalist")
         {
-            Tile("MOVING");
+            OpenTile("MOVING");
             await Shows<RecommendedCompanyPage>();
             Press("Ok got it");
             await Shows<MovingPage>();
@@ -81,7 +79,7 @@ namespace GaldeVia.Tests
         static List<Label> TileLabels(string tile) => On(() =>
         {
             var list = ShownList();
-            var index = ((IList)list.ItemsSource).Cast<DashboardCategoryViewModelBase>().ToList().FindIndex(c => c.CategoryName == tile);
+            var index = list.ItemsSource.Cast<DashboardCategoryViewModelBase>().ToList().FindIndex(c => c.CategoryName == tile);
             return Descendants(list.TemplatedItems[index]).OfType<Label>().ToList();
         });
 
@@ -96,7 +94,7 @@ namespace GaldeVia.Tests
         public async Task DisconnectionsShowTheGroupsThenTheBookedSupplier()
         {
             await ToDashboardAsync();
-            Tile("DISCONNECTIONS");
+            OpenTile("DISCONNECTIONS");
             await Shows<CompanyGroupsPage>();
             Assert.Equal(new[] { "GAS", "INTERNET", "PAY TV", "PHONE", "POWER", "WATER" }, Rows<CompanyGroupItem>().Select(g => g.Title));
             Assert.All(Rows<CompanyGroupItem>(), g => Assert.Equal("SELECT YOUR SUPPLIER", g.Comment));
@@ -125,7 +123,7 @@ namespace GaldeVia.Tests
         public async Task DisconnectionSearchThatMatchesNothingShowsAnEmptyList()
         {
             await ToDashboardAsync();
-            Tile("DISCONNECTIONS");
+            OpenTile("DISCONNECTIONS");
             await Shows<CompanyGroupsPage>();
             Search("zzz");
             Assert.Empty(Rows<CompanyViewModel>());
@@ -140,7 +138,7 @@ namespace GaldeVia.Tests
             await ToDashboardAsync();
             for (var visit = 1; visit <= 3; visit++)
             {
-                Tile("CHANGE ADDRESS");
+                OpenTile("CHANGE ADDRESS");
                 await Shows<ChangeOfAddressLeadinPage>();
                 Press(visit < 3 ? "BackArrow.png" : "Continue");
                 await Until(() => !(Current is ChangeOfAddressLeadinPage), "the lead-in left");
@@ -165,7 +163,7 @@ namespace GaldeVia.Tests
             // The fourth visit goes straight to the groups.
             Press("BackArrowGray.png");
             await Shows<Dashboard>();
-            Tile("CHANGE ADDRESS");
+            OpenTile("CHANGE ADDRESS");
             await Shows<CompanyGroupsPage>();
         }
 
@@ -193,14 +191,8 @@ namespace GaldeVia.Tests
         [Fact]
         public async Task BookingShowsOnListDetailDashboardAndCalendarThenSaveUpdatesAndRemoveCancels()
         {
-            // J4 with the calendar: events go to "Work".
-            await SignInAsync(Olivia);
-            Press("Confirm Address");
-            await Shows<ConfirmDatePage>();
-            Press("Confirm Date");
-            await Shows<ConfirmMovingAddressPage>();
-            Press("Not Sure Yet");
-            await Shows<AddCalendarEventsPage>();
+            // Calendar events on: they go to "Work".
+            await ToCalendarPageAsync();
             PhonePlatform.QueueAnswer("Work");
             Press("Yes Please");
             await Shows<WelcomePage>();

@@ -1,7 +1,5 @@
 using System;
-using System.Collections;
 using System.Linq;
-using System.Reflection;
 using System.Threading.Tasks;
 using GaldeVia.Helpers;
 using GaldeVia.Models;
@@ -13,14 +11,14 @@ using Xunit;
 namespace GaldeVia.Tests
 {
     /// <summary>
-    /// J8 dashboard, J9 tick a section, J10 moving and J11 prepare companies, J25 key return, J26 bond refund.
+    /// The dashboard, ticking a section, the moving and prepare companies, key return and bond refund.
     /// </summary>
     public class DashboardTests : AppTest
     {
         /// <summary>Noah (seed data): moved out 5 days ago, keys returned, inspection done, refund confirmed.</summary>
         const string MovedOut = "0445678901";
 
-        static DashboardViewModel Board => On(() => (DashboardViewModel)Current.BindingContext);
+        static DashboardViewModel Board => ViewModel<DashboardViewModel>();
 
         static DashboardCategoryViewModelBase Tile(string name) => Board.CategoryList.Single(c => c.CategoryName == name);
 

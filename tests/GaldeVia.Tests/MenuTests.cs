@@ -18,7 +18,7 @@ using Xunit;
 
 namespace GaldeVia.Tests
 {
-    /// <summary>J18 cleaning checklist, J19 cleaning videos, J20 messages, J21 contacts, J23 settings menu.</summary>
+    /// <summary>Cleaning checklist, cleaning videos, messages, contacts and the settings menu.</summary>
     public class MenuTests : AppTest, IDisposable
     {
         /// <summary>No exception escaped the app's main-thread work (a crash on the phone).</summary>
@@ -30,10 +30,10 @@ namespace GaldeVia.Tests
         /// </summary>
         static void FailOnly(string endpoint)
         {
-            var port = new TcpListener(IPAddress.Loopback, 0);
-            port.Start();
-            var front = $"http://127.0.0.1:{((IPEndPoint)port.LocalEndpoint).Port}/";
-            port.Stop();
+            var portFinder = new TcpListener(IPAddress.Loopback, 0);
+            portFinder.Start();
+            var front = $"http://127.0.0.1:{((IPEndPoint)portFinder.LocalEndpoint).Port}/";
+            portFinder.Stop();
             var listener = new HttpListener();
             listener.Prefixes.Add(front);
             listener.Start();
@@ -97,7 +97,7 @@ namespace GaldeVia.Tests
             // Saved on the phone and posted to SaveUserChecklist.
             var saved = JsonConvert.DeserializeObject<CleaningCategoryData[]>(Settings.GetString(SettingsKey.CleaningCategories, "")).First(c => c.Category == CleaningCategory.Kitchen);
             Assert.Equal(new[] { Tristate.Yes, Tristate.NA, Tristate.No, Tristate.No }, saved.CleaningItems.Select(i => i.Complete));
-            await Until(() => Backend.State(5001)["Checklist"]?.AsArray().First(c => (int)c["Category"] == (int)CleaningCategory.Kitchen)["CleaningItems"][1]["Complete"].GetValue<int>() == -1, "the checklist posted");
+            await Until(() => Backend.State(5001)["Checklist"]?.AsArray().First(c => (int)c["Category"] == (int)CleaningCategory.Kitchen)["CleaningItems"][1]["Complete"].GetValue<int>() == (int)Tristate.NA, "the checklist posted");
 
             Command(list.NavigateCommand, "Back");
             await Shows<Views.CleaningListGroupPage>();
@@ -194,7 +194,7 @@ namespace GaldeVia.Tests
         {
             await OnboardAsync();
             AppManager.SavePIN("1234");
-            // A booking as CompanyBookPage's Confirm makes it (J15), kept for the restart.
+            // A booking as CompanyBookPage's Confirm makes it, kept for the restart.
             On(() => ServiceHireManager.Load().BookCompany(AppManager.GetInstance().CompanyData.GetCompanies(CompanyType.Removalist).First(c => c.Name == "Bayside Movers"), ProgramSection.Moving, DateTime.Today.AddDays(20), 150, ""));
             await RestartToDashboardAsync();
             Command(ViewModel<DashboardViewModel>().NavigateCommand, "Contacts");

@@ -10,7 +10,7 @@ using Xunit;
 namespace GaldeVia.Tests
 {
     /// <summary>
-    /// The rules of the app's own data types that the jobs rest on.
+    /// The rules of the app's own data types that its pages rest on.
     /// </summary>
     public class RuleTests : AppTest
     {

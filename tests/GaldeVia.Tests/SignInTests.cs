@@ -12,7 +12,7 @@ using Xunit;
 namespace GaldeVia.Tests
 {
     /// <summary>
-    /// Sign in, onboarding, PIN and sign out (J1 to J7, J24).
+    /// Sign in, onboarding, PIN and sign out.
     /// </summary>
     public class SignInTests : AppTest
     {
