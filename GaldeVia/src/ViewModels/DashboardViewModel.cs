@@ -45,7 +45,7 @@ namespace GaldeVia.ViewModels
                 }
                 else if (numDays > 1)
                 {
-                    return "in " + ((appManager.CurrentBond.MoveOutDate - DateTime.Today).Days).ToString() + " Days";
+                    return "in " + numDays.ToString() + " Days";
                 }
                 else if (numDays == 0)
                 {
